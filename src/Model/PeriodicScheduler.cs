@@ -1,0 +1,29 @@
+using System;
+using System.Threading;
+
+namespace Monetization.Model
+{
+    /// <summary>
+    /// Runs an action repeatedly on a thread-pool timer; Start is ignored while a timer is already
+    /// running.
+    /// </summary>
+    public class PeriodicScheduler : IPeriodicScheduler
+    {
+        private Timer _timer;
+
+        public void Start(TimeSpan interval, Action action)
+        {
+            if (_timer == null)
+            {
+                _timer = new Timer((_) => action(), null, interval, interval);
+            }
+        }
+
+        public void Stop()
+        {
+            // -1 disables the timer; it is dropped without being disposed.
+            _timer?.Change(-1, -1);
+            _timer = null;
+        }
+    }
+}

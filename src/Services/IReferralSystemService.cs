@@ -1,0 +1,10 @@
+namespace Monetization.Services
+{
+    /// <summary>
+    /// Opens the referral page.
+    /// </summary>
+    public interface IReferralSystemService
+    {
+        void NavigateToReferralPage();
+    }
+}

@@ -1,0 +1,36 @@
+using Monetization.Resources;
+
+namespace Monetization.Services.TextProviders.PackForms
+{
+    /// <summary>
+    /// Purchase form texts for the downloader branding-removal offer.
+    /// </summary>
+    public class FvdRemoveBrandingPackFormsTextProvider : IPackFormsTextProvider, IPaymentsButtonTextProvider
+    {
+        /// <summary>
+        /// Texts are read from resources once, at construction, and never change afterwards.
+        /// </summary>
+        public FvdRemoveBrandingPackFormsTextProvider()
+        {
+            PurchaseHeader = Resources.Monetization.FVDInstallDravotoVideoDownloaderPremiumPackFull;
+            PurchaseBodyTopText = Resources.Monetization.FVDRemoveBranding;
+            // Plain plan text, with no discount number filled in.
+            PurchaseBodyDescriptionText = Resources.Monetization.ChooseSubscriptionPlanTextFirstRow;
+            PurchaseBodyAdditionalDescriptionText = Resources.Monetization.ChooseSubscriptionPlanTextSecondRow;
+            PayPalButtonText = Resources.Monetization.PayPalButtonText;
+            FastspringButtonText = Resources.Monetization.FastspringButtonText;
+        }
+
+        public string PurchaseHeader { get; }
+
+        public string PurchaseBodyTopText { get; }
+
+        public string PurchaseBodyDescriptionText { get; }
+
+        public string PurchaseBodyAdditionalDescriptionText { get; }
+
+        public string PayPalButtonText { get; }
+
+        public string FastspringButtonText { get; }
+    }
+}

@@ -1,0 +1,32 @@
+using Common;
+
+namespace Monetization.Services.TextProviders.PackInstalled
+{
+    /// <summary>
+    /// Fixed texts for the confirmation window shown once the Gold pack is installed.
+    /// </summary>
+    public class GoldPackInstalledTextProvider : IPackInstalledTextProvider
+    {
+        /// <summary>
+        /// Texts are read from resources once, here; an instance made before a culture switch keeps
+        /// the earlier wording.
+        /// </summary>
+        public GoldPackInstalledTextProvider()
+        {
+            PackInstalledWindowTitle = Resources.Monetization.FVCGoldPackInstalled;
+            PackInstalledWindowText =
+                Resources.Monetization.FVCGoldPackWasInstalledSuccessfully;
+            PackInstalledButtonText = DravotoCommon.OK;
+        }
+
+        #region Implementation of IPackInstalledTextProvider
+
+        public string PackInstalledWindowTitle { get; }
+
+        public string PackInstalledWindowText { get; }
+
+        public string PackInstalledButtonText { get; }
+
+        #endregion Implementation of IPackInstalledTextProvider
+    }
+}

@@ -1,0 +1,10 @@
+namespace Monetization.ViewModels
+{
+    public interface ITrayOfferPopupViewModelFactory
+    {
+        /// <summary>
+        /// Returns a tray popup view model.
+        /// </summary>
+        ITrayOfferPopupViewModel CreateInstance();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Monetization.Wizards
+{
+    /// <summary>
+    /// Where the premium pack form was opened from; Unknown when not known.
+    /// </summary>
+    public enum FvdPremiumPackPurchaseFormSource
+    {
+        FromPopupNotification,
+        Unknown,
+    }
+}

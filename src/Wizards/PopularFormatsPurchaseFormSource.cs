@@ -1,0 +1,12 @@
+namespace Monetization.Wizards
+{
+    /// <summary>
+    /// Which format entry point raised the popular-formats purchase.
+    /// </summary>
+    public enum PopularFormatsPurchaseFormSource
+    {
+        FromAvi,
+        FromMp4,
+        FromDvd
+    }
+}
