@@ -172,7 +172,7 @@ namespace Monetization.Packs
             {
                 _triggersStack.Push(trigger);
                 var parameterizedTrigger = WrapTriggerWithParameters(trigger);
-                _stateMachine.Fire(parameterizedTrigger, parameters);
+                _stateMachine.Fire<object>(parameterizedTrigger, parameters);
             }
             catch (InvalidOperationException exception)
             {

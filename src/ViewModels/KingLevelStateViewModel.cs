@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Services.Error;
-using Monetization.Utils;
 using System.Windows.Input;
 using Common.Commands;
 

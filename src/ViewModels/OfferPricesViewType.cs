@@ -1,10 +1,11 @@
 namespace Monetization.ViewModels
 {
     /// <summary>
-    /// How many prices the offer view lays out: two or three.
+    /// How many prices the offer view lays out: one, two or three.
     /// </summary>
     public enum OfferPricesViewType
     {
+        SinglePrice,
         TwoPrices,
         ThreePrices
     }

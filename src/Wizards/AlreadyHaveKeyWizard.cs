@@ -11,7 +11,6 @@ using Monetization.ResultHandlers;
 using Monetization.Services;
 using Monetization.Services.ReactivateKey;
 using Monetization.Services.TextProviders;
-using Monetization.Services.TextProviders.AddLicense;
 using Monetization.Services.TextProviders.PackInstalled;
 
 namespace Monetization.Wizards
@@ -24,7 +23,7 @@ namespace Monetization.Wizards
     {
         #region Spy
 
-        public IAlreadyHaveKeyUiServiceSpy AlreadyHaveKeyUiService => _uiService;
+        public IAlreadyHaveKeyUiServiceSpy AlreadyHaveKeyUiService => (IAlreadyHaveKeyUiServiceSpy)_uiService;
 
         #endregion
 

@@ -167,7 +167,7 @@ namespace Monetization.Wizards
             KeyValidationResult result = null;
             _packSaleUiService.ExecuteInDisabledKeyEnterContext(() =>
             {
-                result = _licenseChecker.CheckKey(e.Key);
+                result = _licenseChecker.CheckKey(e.Key, true);
             });
             _reactivateKeyService.HandleKeyValidationResult(result);
             _packSaleUiService.ApplyKeyValidationResult(result);

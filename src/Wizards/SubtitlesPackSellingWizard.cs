@@ -38,7 +38,7 @@ namespace Monetization.Wizards
         private readonly IOfferAnalyticsSender _offerAnalyticsSender;
         private readonly IDiscountOfferAnalyticsSender _discountOfferAnalyticsSender;
 
-        public IPackSaleUiServiceSpy PackSaleUiService => _packSaleUiService;
+        public IPackSaleUiServiceSpy PackSaleUiService => (IPackSaleUiServiceSpy)_packSaleUiService;
 
         private readonly Guid _wizardSessionId = Guid.NewGuid();
 

@@ -102,9 +102,9 @@ namespace Monetization.Wizards
             var currency = _offerCurrencyProvider.GetCurrency();
 
             // The subscription prices provider also serves as the discount price source for the
-            // discount offer. Viewing it through IDiscountPriceProvider picks out the discount
-            // members.
-            IDiscountPriceProvider giraffeOfferPriceProviderr = _subscriptionPricesProvider;
+            // discount offer; it must also implement IDiscountPriceProvider, or this cast throws
+            // InvalidCastException.
+            IDiscountPriceProvider giraffeOfferPriceProviderr = (IDiscountPriceProvider)_subscriptionPricesProvider;
             // Regular offers are built from the same provider, so normal and discounted prices
             // come from one source.
             var offers = _packOffersFactory.GetSubtitlesPackOffers(_subscriptionPricesProvider);

@@ -11,7 +11,6 @@ using Common.Models;
 using Common.Services;
 using Common.Tools;
 using Common.Tools.License;
-using DravotoCommon;
 using Monetization.Packs;
 using Monetization.Packs.Downloader;
 using Monetization.Model;

@@ -1,0 +1,188 @@
+using System;
+
+namespace Monetization.Payments
+{
+    /// <summary>
+    /// The store's canonical id of each video converter product, which the contextual commerce
+    /// checkout sells. Products of the other programs have none.
+    /// </summary>
+    public static class OfferNameToCanonicalProductIdMapping
+    {
+        public static string GetCanonicalProductId(Products product)
+        {
+            switch (product)
+            {
+                case Products.DravotoVideoConverterGoldPack1Week:
+                    return "fvc-gold-pack-1-week";
+                case Products.DravotoVideoConverterGoldPack1Month:
+                    return "fvc-gold-pack-1-month";
+                case Products.DravotoVideoConverterGoldPack1MonthWithPromotion:
+                    return "fvc-gold-pack-1-month-with-promotion";
+                case Products.DravotoVideoConverterGoldPack6Months:
+                    return "fvc-gold-pack-6-months";
+                case Products.DravotoVideoConverterGoldPack1Year:
+                    return "fvc-gold-pack-1-year";
+                case Products.DravotoVideoConverterGoldPack1YearNewPrice:
+                    return "fvc-gold-pack-1-year-new-price";
+                case Products.DravotoVideoConverterGoldPackUnlimited:
+                    return "fvc-gold-pack-unlimited";
+                case Products.DravotoVideoConverterGoldPackUnlimitedNewPrice:
+                    return "fvc-gold-pack-unlimited-new-price";
+                case Products.DravotoVideoConverterGoldPackExitOffer:
+                    return "fvc-gold-pack-exit-offer";
+                case Products.DravotoVideoConverterGoldPackSubscription1Month:
+                    return "fvc-gold-pack-subscription-1-month";
+                case Products.DravotoVideoConverterGoldPackSubscription1MonthAndAWeek:
+                    return "fvc-gold-pack-subscription-1-month-and-aweek";
+                case Products.DravotoVideoConverterGoldPackSubscription6Months:
+                    return "fvc-gold-pack-subscription-6-months";
+                case Products.DravotoVideoConverterGoldPackSubscription6MonthsWithTrial:
+                    return "fvc-gold-pack-subscription-6-months-with-trial";
+                case Products.GoldPackSale:
+                    return "gold-pack-sale";
+                case Products.GoldPackSale85:
+                    return "gold-pack-sale-85";
+                case Products.GoldPackSaleSuper:
+                    return "gold-pack-sale-super";
+                case Products.DravotoVideoConverterMegaPack1Year:
+                    return "fvc-mega-pack-1-year";
+                case Products.DravotoVideoConverterMegaPackUnlimited:
+                    return "fvc-mega-pack-unlimited";
+                case Products.DravotoVideoConverterMegaPackSubscription1Month:
+                    return "fvc-mega-pack-subscription-1-month";
+                case Products.DravotoVideoConverterMegaPackSubscription1MonthWithTrial:
+                    return "fvc-mega-pack-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterMegaPackSubscription6Months:
+                    return "fvc-mega-pack-subscription-6-months";
+                case Products.DravotoVideoConverterMegaPackSubscription6MonthsWithTrial:
+                    return "fvc-mega-pack-subscription-6-months-with-trial";
+                case Products.DravotoVideoConverterMegaPackAvailableEverywhere:
+                    return "fvc-mega-pack-available-everywhere";
+                case Products.DravotoVideoConverterMegaPackAvailableEverywhere1WeekWebOn:
+                    return "fvc-mega-pack-available-everywhere-1-week-web-on";
+                case Products.DravotoVideoConverterMegaPackAvailableEverywhere1MonthWebOn:
+                    return "fvc-mega-pack-available-everywhere-1-month-web-on";
+                case Products.DravotoVideoConverterMegaPackAvailableEverywhereOnWebOn:
+                    return "fvc-mega-pack-available-everywhere-on-web-on";
+                case Products.DravotoVideoConverterMegaPackAvailableEverywhereOnWebOff:
+                    return "fvc-mega-pack-available-everywhere-on-web-off";
+                case Products.DravotoVideoConverterMp3Pack1Week:
+                    return "fvc-mp-3-pack-1-week";
+                case Products.DravotoVideoConverterMp3Pack1Month:
+                    return "fvc-mp-3-pack-1-month";
+                case Products.DravotoVideoConverterMp3Pack1MonthWithPromotion:
+                    return "fvc-mp-3-pack-1-month-with-promotion";
+                case Products.DravotoVideoConverterMp3Pack6Months:
+                    return "fvc-mp-3-pack-6-months";
+                case Products.DravotoVideoConverterMp3Pack1Year:
+                    return "fvc-mp-3-pack-1-year";
+                case Products.DravotoVideoConverterMp3PackUnlimited:
+                    return "fvc-mp-3-pack-unlimited";
+                case Products.DravotoVideoConverterMp3PackSubscription1Month:
+                    return "fvc-mp-3-pack-subscription-1-month";
+                case Products.DravotoVideoConverterMp3PackSubscription1MonthWithTrial:
+                    return "fvc-mp-3-pack-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterMp3PackSubscription6Months:
+                    return "fvc-mp-3-pack-subscription-6-months";
+                case Products.DravotoVideoConverterMp3PackSubscription6MonthsWithTrial:
+                    return "fvc-mp-3-pack-subscription-6-months-with-trial";
+                case Products.Mp3PackSale85:
+                    return "mp-3-pack-sale-85";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription1Week:
+                    return "fvc-remove-branding-subscription-1-week";
+                case Products.DravotoVideoConverterRemoveBranding1Month:
+                    return "fvc-remove-branding-1-month";
+                case Products.DravotoVideoConverterRemoveBranding6Months:
+                    return "fvc-remove-branding-6-months";
+                case Products.DravotoVideoConverterRemoveBrandingUnlimited:
+                    return "fvc-remove-branding-unlimited";
+                case Products.DravotoVideoConverterRemoveBrandingPackSale:
+                    return "fvc-remove-branding-pack-sale";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription1Month:
+                    return "fvc-remove-branding-subscription-1-month";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription1MonthAndAWeek:
+                    return "fvc-remove-branding-subscription-1-month-and-aweek";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription1MonthWithPromotion:
+                    return "fvc-remove-branding-subscription-1-month-with-promotion";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription1MonthWithTrial:
+                    return "fvc-remove-branding-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription6Months:
+                    return "fvc-remove-branding-subscription-6-months";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription6MonthsAndAWeek:
+                    return "fvc-remove-branding-subscription-6-months-and-aweek";
+                case Products.DravotoVideoConverterRemoveBrandingSubscription6MonthsWithTrial:
+                    return "fvc-remove-branding-subscription-6-months-with-trial";
+                case Products.DravotoVideoConverterSubtitlePack1Week:
+                    return "fvc-subtitle-pack-1-week";
+                case Products.DravotoVideoConverterSubtitlePack1Month:
+                    return "fvc-subtitle-pack-1-month";
+                case Products.DravotoVideoConverterSubtitlePack1MonthWithPromotion:
+                    return "fvc-subtitle-pack-1-month-with-promotion";
+                case Products.DravotoVideoConverterSubtitlePack6Months:
+                    return "fvc-subtitle-pack-6-months";
+                case Products.DravotoVideoConverterSubtitlesPack1Year:
+                    return "fvc-subtitles-pack-1-year";
+                case Products.DravotoVideoConverterSubtitlesPackUnlimited:
+                    return "fvc-subtitles-pack-unlimited";
+                case Products.DravotoVideoConverterSubtitlePackSubscription1Month:
+                    return "fvc-subtitle-pack-subscription-1-month";
+                case Products.DravotoVideoConverterSubtitlePackSubscription1MonthWithTrial:
+                    return "fvc-subtitle-pack-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterSubtitlePackSubscription6Months:
+                    return "fvc-subtitle-pack-subscription-6-months";
+                case Products.DravotoVideoConverterSubtitlePackSubscription6MonthsWithTrial:
+                    return "fvc-subtitle-pack-subscription-6-months-with-trial";
+                case Products.SubtitlesPackSale85:
+                    return "subtitles-pack-sale-85";
+                case Products.DravotoVideoConverterSuperSpeedPack1Week:
+                    return "fvc-super-speed-pack-1-week";
+                case Products.DravotoVideoConverterSuperSpeedPack1Month:
+                    return "fvc-super-speed-pack-1-month";
+                case Products.DravotoVideoConverterSuperSpeedPack1MonthWithPromotion:
+                    return "fvc-super-speed-pack-1-month-with-promotion";
+                case Products.DravotoVideoConverterSuperSpeedPack6Months:
+                    return "fvc-super-speed-pack-6-months";
+                case Products.DravotoVideoConverterSuperSpeedPack1Year:
+                    return "fvc-super-speed-pack-1-year";
+                case Products.DravotoVideoConverterSuperSpeedPackUnlimited:
+                    return "fvc-super-speed-pack-unlimited";
+                case Products.DravotoVideoConverterSuperSpeedPackSubscription1Month:
+                    return "fvc-super-speed-pack-subscription-1-month";
+                case Products.DravotoVideoConverterSuperSpeedPackSubscription1MonthWithTrial:
+                    return "fvc-super-speed-pack-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterSuperSpeedPackSubscription6Months:
+                    return "fvc-super-speed-pack-subscription-6-months";
+                case Products.DravotoVideoConverterSuperSpeedPackSubscription6MonthsWithTrial:
+                    return "fvc-super-speed-pack-subscription-6-months-with-trial";
+                case Products.SuperSpeedPackSale45:
+                    return "super-speed-pack-sale-45";
+                case Products.DravotoVideoConverterWebPack1Week:
+                    return "fvc-web-pack-1-week";
+                case Products.DravotoVideoConverterWebPack1Month:
+                    return "fvc-web-pack-1-month";
+                case Products.DravotoVideoConverterWebPack1MonthWithPromotion:
+                    return "fvc-web-pack-1-month-with-promotion";
+                case Products.DravotoVideoConverterWebPack6Months:
+                    return "fvc-web-pack-6-months";
+                case Products.DravotoVideoConverterWebPack1Year:
+                    return "fvc-web-pack-1-year";
+                case Products.DravotoVideoConverterWebPackUnlimited:
+                    return "fvc-web-pack-unlimited";
+                case Products.DravotoVideoConverterWebPackSubscription1Month:
+                    return "fvc-web-pack-subscription-1-month";
+                case Products.DravotoVideoConverterWebPackSubscription1MonthWithTrial:
+                    return "fvc-web-pack-subscription-1-month-with-trial";
+                case Products.DravotoVideoConverterWebPackSubscription6Months:
+                    return "fvc-web-pack-subscription-6-months";
+                case Products.DravotoVideoConverterWebPackSubscription6MonthsWithTrial:
+                    return "fvc-web-pack-subscription-6-months-with-trial";
+                case Products.WebPackSale85:
+                    return "web-pack-sale-85";
+                case Products.Unknown:
+                    throw new InvalidOperationException("Unknown product");
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(product), product, "No canonical id for this product");
+            }
+        }
+    }
+}

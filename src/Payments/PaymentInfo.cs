@@ -1,0 +1,20 @@
+using System;
+
+namespace Monetization.Payments
+{
+    /// <summary>
+    /// A payment attempt for one offer.
+    /// </summary>
+    public class PaymentInfo : IPaymentInfo
+    {
+        public PaymentInfo(Guid paymentSessionId, IOffer offer)
+        {
+            PaymentSessionId = paymentSessionId;
+            Offer = offer;
+        }
+
+        public Guid PaymentSessionId { get; }
+
+        public IOffer Offer { get; }
+    }
+}
