@@ -4,6 +4,10 @@ using Analytics;
 using Common.Tools;
 using Monetization.Payments;
 using Monetization.Payments.PriceProvidersInterfaces;
+using Xunit;
+
+// Split tests and feature toggles are process-wide: tests that switch them must not overlap.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Monetization.Tests
 {
