@@ -8,9 +8,10 @@ using Common.Commands;
 namespace Monetization.ViewModels
 {
   /// <summary>
-  /// Hosts an offer and a key entry view, with exactly one shown at a time through SwitchTo.
+  /// Hosts an offer and a key entry view, with exactly one shown at a time through SwitchTo. It is
+  /// the container of both the king level (exit offer) and the super sale.
   /// </summary>
-  public class KingLevelStateViewModel : ViewModelBase, IKingLevelStateViewModel
+  public class KingLevelStateViewModel : ViewModelBase, IKingLevelStateViewModel, ISuperSalePackStateViewModel
   {
     public KingLevelStateViewModel(string title)
     {

@@ -50,7 +50,7 @@ namespace Monetization.ViewModels
             OfferPricesViewType = sampleOfferArray.Length == 3 ? OfferPricesViewType.TwoPrices : OfferPricesViewType.SinglePrice;
             Offers = sampleOfferArray;
             // This is null when no MonthlyFree offer exists. Setting IsVisible on the next line
-            // then calls First, which throws in that case.
+            // then selects the first offer instead.
             SelectedOffer = Offers.FirstOrDefault(o => o.Type == OfferType.MonthlyFree);
 
             IsVisible = true;
@@ -111,11 +111,11 @@ namespace Monetization.ViewModels
             {
                 _isVisible = value;
 
-                // Each time the view is shown it resets to MonthlyFree. Hiding it clears IsBusy,
-                // which pay clicks leave set.
+                // Each time the view is shown it resets to MonthlyFree, or to the first offer when
+                // the list has none. Hiding it clears IsBusy, which pay clicks leave set.
                 if (_isVisible)
                 {
-                    SelectedOfferType = OfferType.MonthlyFree;
+                    SelectedOfferType = Offers.Any(o => o.Type == OfferType.MonthlyFree) ? OfferType.MonthlyFree : Offers.First().Type;
                 }
 
                 if (!_isVisible)

@@ -95,9 +95,9 @@ namespace Monetization.Wizards
             // Offers are fetched on every call, so prices from the subscription provider are read
             // when the wizard is built, not when it is shown.
             IEnumerable<IOffer> offers = _packOffersFactory.GetMegaPackOffers(_subscriptionPricesProvider);
-            // The discount slot is filled with a stub factory and the final flag is false, which
-            // is where the MegaPack wizard differs from the Mp3 one (the Mp3 factory passes a real
-            // discount factory and true).
+            // The discount slot is filled with a stub factory, which is where the MegaPack wizard
+            // differs from the Mp3 one (the Mp3 factory passes a real discount factory). The final
+            // false leaves the referral free-key link off in the key entry.
             var packViewModelsFactory = new PackViewModelsFactory(_keyValidationTextProvider, packFormsTextProvider, packFeaturesTextProvider, _offerDesignProvider,
                                                                   DiscountOfferViewModelFactory.GetStub(), offers, false);
             var packSaleUiService = new PackSaleUiService(packViewModelsFactory, _navigator, _dialogShower);

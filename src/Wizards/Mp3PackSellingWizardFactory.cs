@@ -123,8 +123,8 @@ namespace Monetization.Wizards
             var discountOfferViewModelFactory = new DiscountOfferViewModelFactory(discountOffer,giraffeOfferTextProvider,
                                                 packFormsTextProvider, _discountOfferCountdownModel);
 
-            // The final true turns on the discount offer for this wizard. The MegaPack factory
-            // passes false together with a stub.
+            // The final true turns on the referral system in the key entry, which lets its
+            // free-key link show. The MegaPack factory passes false.
             var packViewModelsFactory = new PackViewModelsFactory(_keyValidationTextProvider, packFormsTextProvider, packFeaturesTextProvider, _offerDesignProvider,
                                                                   discountOfferViewModelFactory, offersInfo, true);
 

@@ -129,7 +129,8 @@ namespace Monetization.Wizards.GoldPack
             var discountOfferViewModelFactory = new DiscountOfferViewModelFactory(discountOffer, discountOfferTextProvider,
                 packFormTextProvider, _discountOfferCountdownModel);
 
-            // The final true is an option of PackViewModelsFactory; its meaning is defined there.
+            // The final true turns on the referral system in the key entry, which lets its free-key
+            // link show.
             var packSaleUiService = new PackSaleUiService(
                 new PackViewModelsFactory(_keyValidationTextProvider, packFormTextProvider, packFeaturesTextProvider, 
                     _offerDesignProvider, discountOfferViewModelFactory, packOffers, true), _navigator, _dialogShower);
