@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.Tools.Web;
 using Monetization.Payments;
 using Monetization.Payments.DefaultPaymentUriProviders;
 using Monetization.Services;
@@ -212,13 +211,6 @@ namespace Monetization.Tests
         {
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
                 Task.FromResult(new HttpResponseMessage(HttpStatusCode.ServiceUnavailable));
-        }
-
-        private class RecordingUrlOpener : IUrlOpener
-        {
-            public List<Uri> Opened { get; } = new List<Uri>();
-
-            public void OpenUrl(Uri uri) => Opened.Add(uri);
         }
 
         private class RecordingInAppOpener : IInAppOpener
