@@ -6,7 +6,7 @@ namespace Monetization.Model
     /// <summary>
     /// Decides when to show the tray offer during a conversion: only while the application is
     /// inactive, and after a cross click only once enough time has passed or enough progress was
-    /// made. All public entry points serialize on one lock.
+    /// made. All public entry points and the periodic check serialize on one lock.
     /// </summary>
     public class SpeedPackTrayOfferDisplayLogic : ISpeedPackTrayOfferDisplayLogic
     {
@@ -141,7 +141,13 @@ namespace Monetization.Model
 
         private void StartPreiodicalChecks()
         {
-            _periodicScheduler.Start(_stateUpdateInterval, StateUpdated);
+            _periodicScheduler.Start(_stateUpdateInterval, () =>
+            {
+                lock (_locker)
+                {
+                    StateUpdated();
+                }
+            });
         }
 
         private bool CheckpointAchieved()
