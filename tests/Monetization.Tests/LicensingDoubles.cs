@@ -128,35 +128,6 @@ namespace Monetization.Tests
     }
 
     /// <summary>
-    /// Records the view models shown and closed.
-    /// </summary>
-    public class RecordingNavigator : INavigator
-    {
-        public List<object> Shown { get; } = new List<object>();
-        public List<object> Closed { get; } = new List<object>();
-
-        public void NavigateTo(object viewModel) => Shown.Add(viewModel);
-
-        public void CloseByInstance(object viewModel)
-        {
-            lock (Closed)
-            {
-                Closed.Add(viewModel);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Records the URLs it is asked to open.
-    /// </summary>
-    public class RecordingUrlOpener : IUrlOpener
-    {
-        public List<Uri> Opened { get; } = new List<Uri>();
-
-        public void OpenUrl(Uri url) => Opened.Add(url);
-    }
-
-    /// <summary>
     /// Billing of the tests' own that approves every card (the stand-in never does).
     /// </summary>
     public class ApprovingStripePayments : IStripePayments

@@ -21,7 +21,14 @@ namespace Monetization.Tests
 
         public void NavigateTo(object viewModel) => Shown.Add(viewModel);
 
-        public void CloseByInstance(object viewModel) => Closed.Add(viewModel);
+        public void CloseByInstance(object viewModel)
+        {
+            // The card checkout closes itself from a pool thread.
+            lock (Closed)
+            {
+                Closed.Add(viewModel);
+            }
+        }
     }
 
     public class RecordingDispatcher : IThreadDispatcher
