@@ -146,6 +146,8 @@ namespace Monetization.Packs
                 .Permit(MegaPackEverywhereStateMachineTrigger.CloseClicked, MegaPackEverywhereSellingState.Initial)
                 .OnEntryFrom(WrapTriggerWithParameters(MegaPackEverywhereStateMachineTrigger.EnterKeyInstalledShow), OnEnterKeyInstalledShow);
 
+            // The success dialog is modal: once its handlers return, the user has dismissed it,
+            // so the entry action fires SuccessDialogOkClicked itself.
             _stateMachine
                 .Configure(MegaPackEverywhereSellingState.SuccessDialog)
                 .Permit(MegaPackEverywhereStateMachineTrigger.CloseClicked, MegaPackEverywhereSellingState.Completed)
@@ -226,7 +228,11 @@ namespace Monetization.Packs
 
         private void OnSuccessDialog()
         {
-            _wrapper.Execute(() => { SuccessDialog?.Invoke(this, EventArgs.Empty); });
+            _wrapper.Execute(() =>
+            {
+                SuccessDialog?.Invoke(this, EventArgs.Empty);
+                Fire(MegaPackEverywhereStateMachineTrigger.SuccessDialogOkClicked);
+            });
         }
 
         private void OnUrlFastspringOpening(object param)

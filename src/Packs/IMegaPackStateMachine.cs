@@ -1,0 +1,34 @@
+using System;
+using Monetization.Wizards;
+
+namespace Monetization.Packs
+{
+    /// <summary>
+    /// Contract for the mega pack sale flow; the wizard drives it with Fire and reacts through the
+    /// events.
+    /// </summary>
+    public interface IMegaPackStateMachine
+    {
+        void Fire(MegaPackStateMachineTrigger trigger, params object[] parameters);
+
+        event EventHandler<OfferAcceptedEventArgs> UrlFastspringOpening;
+
+        event EventHandler<OfferAcceptedEventArgs> UrlPayPalOpening;
+
+        event EventHandler OfferShow;
+
+        event EventHandler EnterKeyShow;
+
+        event EventHandler<KeyChangedEventArgs> EnterKeyTyping;
+
+        event EventHandler<KeyChangedEventArgs> EnterKeyAccept;
+
+        event EventHandler SuccessDialog;
+
+        event EventHandler<KeyChangedEventArgs> EnterKeyInstalled;
+
+        event Action Completed;
+
+        MegaPackSellingState CurrentState { get; }
+    }
+}
