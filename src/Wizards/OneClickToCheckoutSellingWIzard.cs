@@ -53,6 +53,9 @@ namespace Monetization.Wizards
       _keyActivationStatisticsSender = keyActivationStatisticsSender;
       _notifyDialogShower = notifyDialogShower;
       _offerAnalyticsSender = offerAnalyticsSender;
+      // The view model is set up once, with this instance as its handler, so the host's one
+      // instance can be started again.
+      _alreadyHaveKeyUiService.InitializeViewModel(_alreadyHaveKeyTextProvider, this);
     }
 
     public void Start() {
@@ -68,9 +71,6 @@ namespace Monetization.Wizards
       }
       // There is no form source here, so null is sent in its place.
       _offerAnalyticsSender.SendPaySelectedEvent(_offer, "fastspring", null);
-      // The view model is set up after payment starts and just before the key form is shown, with
-      // this instance as its handler.
-      _alreadyHaveKeyUiService.InitializeViewModel(_alreadyHaveKeyTextProvider, this);
 
       _alreadyHaveKeyUiService.ShowEnterKey();
     }
