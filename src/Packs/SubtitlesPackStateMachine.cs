@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Concurrent;
-using System.Text;
 using Common.Tools;
 using Monetization.Wizards;
-using Stateless;
 
 namespace Monetization.Packs
 {
@@ -12,49 +9,23 @@ namespace Monetization.Packs
     /// FromDiscount suffix remember that the discount was already shown, so closing them ends
     /// the flow instead of showing the discount again.
     /// </summary>
-    public class SubtitlesPackStateMachine : ISubtitlesPackStateMachine
+    public class SubtitlesPackStateMachine : PackStateMachineBase<SubtitlesPackSellingState, SubtitlesPackStateMachineTrigger>, ISubtitlesPackStateMachine
     {
-        /// <summary>
-        /// Records every fired trigger so an invalid transition can be reported with the history
-        /// that led to it.
-        /// </summary>
-        private readonly ConcurrentStack<SubtitlesPackStateMachineTrigger> _triggersStack = new ConcurrentStack<SubtitlesPackStateMachineTrigger>();
-
-        private readonly IExecutor _wrapper;
-        private readonly StateMachine<SubtitlesPackSellingState, SubtitlesPackStateMachineTrigger> _stateMachine;
-
-        public event EventHandler<OfferAcceptedEventArgs> UrlFastspringOpening;
-        public event EventHandler<OfferAcceptedEventArgs> UrlPayPalOpening;
         public event EventHandler OfferShow;
         public event EventHandler DiscountOfferShow;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyTyping;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyAccept;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyInstalled;
-        public event EventHandler EnterKeyShow;
-        public event EventHandler SuccessDialog;
-        public event Action Completed;
 
-        /// <summary>
-        /// State is held in CurrentState through accessor lambdas, so the machine can start in any
-        /// given state.
-        /// </summary>
         public SubtitlesPackStateMachine(IExecutor wrapper, SubtitlesPackSellingState initial = SubtitlesPackSellingState.Initial)
+            : base(wrapper, initial, SubtitlesPackStateMachineTrigger.SuccessDialogOkClicked, SubtitlesPackStateMachineTrigger.CompletedEventFired)
         {
-            _wrapper = wrapper;
-            CurrentState = initial;
-            _stateMachine = new StateMachine<SubtitlesPackSellingState, SubtitlesPackStateMachineTrigger>(
-                () => CurrentState,
-                s => CurrentState = s);
-
             // From Initial the flow starts either at the offer or, when a key is already
             // installed, at the installed-key screen.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.Initial)
                 .Permit(SubtitlesPackStateMachineTrigger.OfferShow, SubtitlesPackSellingState.Offer)
                 .Permit(SubtitlesPackStateMachineTrigger.EnterKeyInstalledShow, SubtitlesPackSellingState.EnterKeyInstalled);
 
             // Closing the first offer leads to the discount offer instead of ending the flow.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.Offer)
                 .Permit(SubtitlesPackStateMachineTrigger.OfferPayPalButtonClicked, SubtitlesPackSellingState.OpenPayPalUrl)
                 .Permit(SubtitlesPackStateMachineTrigger.OfferFastSpringButtonClicked, SubtitlesPackSellingState.OpenFastSpringUrl)
@@ -64,7 +35,7 @@ namespace Monetization.Packs
 
             // The discount is the last chance: closing it completes the flow, and its branches go
             // to FromDiscount states.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.DiscountOffer)
                 .Permit(SubtitlesPackStateMachineTrigger.OfferPayPalButtonClicked, SubtitlesPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(SubtitlesPackStateMachineTrigger.OfferFastSpringButtonClicked, SubtitlesPackSellingState.OpenFastSpringUrlFromDiscount)
@@ -74,30 +45,30 @@ namespace Monetization.Packs
 
             // Entry actions are bound to the parameterized trigger so the offer passed to Fire
             // reaches the handler; firing without parameters would fail on extraction.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.OpenPayPalUrl)
                 .Permit(SubtitlesPackStateMachineTrigger.UrlOpened, SubtitlesPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
             // After payment opens, key entry goes to the FromDiscount variant so that closing does
             // not show the discount twice.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(SubtitlesPackStateMachineTrigger.UrlOpened, SubtitlesPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.OpenFastSpringUrl)
                 .Permit(SubtitlesPackStateMachineTrigger.UrlOpened, SubtitlesPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.OpenFastSpringUrlFromDiscount)
                 .Permit(SubtitlesPackStateMachineTrigger.UrlOpened, SubtitlesPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
             // Get key returns to the offer; closing moves on to the discount offer.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKey)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.DiscountOffer)
                 .Permit(SubtitlesPackStateMachineTrigger.EnterKeyTyping, SubtitlesPackSellingState.EnterKeyTyping)
@@ -105,7 +76,7 @@ namespace Monetization.Packs
                 .OnEntry(OnEnterKeyShow);
 
             // Get key goes back to the discount offer, and closing completes the flow.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKeyFromDiscount)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.Completed)
                 .Permit(SubtitlesPackStateMachineTrigger.EnterKeyTyping, SubtitlesPackSellingState.EnterKeyTypingFromDiscount)
@@ -114,7 +85,7 @@ namespace Monetization.Packs
 
             // Reentry lets each keystroke fire EnterKeyTyping again and raise the typing event
             // with the new key.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKeyTyping)
                 .PermitReentry(SubtitlesPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.DiscountOffer)
@@ -124,7 +95,7 @@ namespace Monetization.Packs
 
             // Both typing states lead to the same EnterKeyAccept state, so after acceptance the
             // discount origin is no longer known.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKeyTypingFromDiscount)
                 .PermitReentry(SubtitlesPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.Completed)
@@ -134,7 +105,7 @@ namespace Monetization.Packs
 
             // Accepting requires the key as a parameter; the success dialog follows only when the
             // outer code fires SuccessDialogShow.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKeyAccept)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.Completed)
                 .Permit(SubtitlesPackStateMachineTrigger.SuccessDialogShow, SubtitlesPackSellingState.SuccessDialog)
@@ -142,14 +113,14 @@ namespace Monetization.Packs
 
             // Closing the installed-key screen returns to Initial without passing through
             // Completed, so Completed is not raised.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.EnterKeyInstalled)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.Initial)
                 .OnEntryFrom(WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger.EnterKeyInstalledShow), OnEnterKeyInstalledShow);
 
             // The success dialog is modal: once its handlers return, the user has dismissed it,
             // so the entry action fires SuccessDialogOkClicked itself.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.SuccessDialog)
                 .Permit(SubtitlesPackStateMachineTrigger.CloseClicked, SubtitlesPackSellingState.Completed)
                 .Permit(SubtitlesPackStateMachineTrigger.SuccessDialogOkClicked, SubtitlesPackSellingState.Completed)
@@ -157,138 +128,20 @@ namespace Monetization.Packs
 
             // Completed resets itself to Initial through CompletedEventFired, which the entry
             // action fires.
-            _stateMachine
+            Machine
                 .Configure(SubtitlesPackSellingState.Completed)
                 .Permit(SubtitlesPackStateMachineTrigger.CompletedEventFired, SubtitlesPackSellingState.Initial)
                 .OnEntry(OnCompleted);
         }
 
-        public SubtitlesPackSellingState CurrentState { get; private set; }
-
-        /// <summary>
-        /// Every trigger is wrapped as parameterized; the handler reads parameters[0], so
-        /// parameterized triggers need at least one argument.
-        /// </summary>
-        public void Fire(SubtitlesPackStateMachineTrigger trigger, params object[] parameters)
-        {
-            try
-            {
-                _triggersStack.Push(trigger);
-                var parameterizedTrigger = WrapTriggerWithParameters(trigger);
-                _stateMachine.Fire<object>(parameterizedTrigger, parameters);
-            }
-            catch (InvalidOperationException exception)
-            {
-                var builder = new StringBuilder();
-                builder.AppendLine(exception.Message);
-                builder.AppendLine("Triggers stack:");
-                SubtitlesPackStateMachineTrigger triggerFromStack;
-                // Popping empties the history, so a later error lists only triggers fired after
-                // this one.
-                while (_triggersStack.TryPop(out triggerFromStack))
-                    builder.AppendLine(triggerFromStack.ToString());
-
-                throw new InvalidOperationException(builder.ToString(), exception);
-            }
-        }
-
-        /// <summary>
-        /// Stateless hands the params array to the handler as one object, so the offer is its first
-        /// element.
-        /// </summary>
-        private static Payments.IOffer ExtractOfferFrom(object param)
-        {
-            return (Payments.IOffer)(((object[])param)[0]);
-        }
-
-        private static string ExtractKeyFrom(object param)
-        {
-            return (string)(((object[])param)[0]);
-        }
-
-        private StateMachine<SubtitlesPackSellingState, SubtitlesPackStateMachineTrigger>.TriggerWithParameters<object>
-            WrapTriggerWithParameters(SubtitlesPackStateMachineTrigger trigger)
-        {
-            return new StateMachine<SubtitlesPackSellingState, SubtitlesPackStateMachineTrigger>.TriggerWithParameters<object>(trigger);
-        }
-
-        /// <summary>
-        /// The reset trigger is fired inside the executor so it runs after the Completed transition
-        /// has finished, not nested inside it.
-        /// </summary>
-        private void OnCompleted()
-        {
-            // The Completed handler runs before the reset, so it still sees CurrentState as
-            // Completed.
-            _wrapper.Execute(() =>
-            {
-                Completed?.Invoke();
-                Fire(SubtitlesPackStateMachineTrigger.CompletedEventFired);
-            });
-        }
-
-        private void OnSuccessDialog()
-        {
-            _wrapper.Execute(() =>
-            {
-                SuccessDialog?.Invoke(this, EventArgs.Empty);
-                Fire(SubtitlesPackStateMachineTrigger.SuccessDialogOkClicked);
-            });
-        }
-
-        private void OnUrlFastspringOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlFastspringOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
-        }
-
-        private void OnUrlPayPalOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlPayPalOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
-        }
-
         private void OnOfferShow()
         {
-            _wrapper.Execute(() => OfferShow?.Invoke(this, EventArgs.Empty));
+            Executor.Execute(() => OfferShow?.Invoke(this, EventArgs.Empty));
         }
 
         private void OnDiscountOfferShow()
         {
-            _wrapper.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyShow()
-        {
-            _wrapper.Execute(() => EnterKeyShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyTyping(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyTyping?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyAccept(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyAccept?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyInstalledShow(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyInstalled?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
+            Executor.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
         }
     }
 }

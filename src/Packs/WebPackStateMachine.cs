@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Concurrent;
-using System.Text;
 using Common.Tools;
-using Stateless;
 
 namespace Monetization.Packs
 {
@@ -11,49 +8,23 @@ namespace Monetization.Packs
     /// FromDiscount suffix remember that the discount was already shown, so closing them ends
     /// the flow instead of showing the discount again.
     /// </summary>
-    public class WebPackStateMachine : IWebPackStateMachine
+    public class WebPackStateMachine : PackStateMachineBase<WebPackSellingState, WebPackStateMachineTrigger>, IWebPackStateMachine
     {
-        /// <summary>
-        /// Records every fired trigger so an invalid transition can be reported with the history
-        /// that led to it.
-        /// </summary>
-        private readonly ConcurrentStack<WebPackStateMachineTrigger> _triggersStack = new ConcurrentStack<WebPackStateMachineTrigger>();
-
-        private readonly IExecutor _wrapper;
-        private readonly StateMachine<WebPackSellingState, WebPackStateMachineTrigger> _stateMachine;
-
-        public event EventHandler<OfferAcceptedEventArgs> UrlFastspringOpening;
-        public event EventHandler<OfferAcceptedEventArgs> UrlPayPalOpening;
         public event EventHandler OfferShow;
         public event EventHandler DiscountOfferShow;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyTyping;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyAccept;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyInstalled;
-        public event EventHandler EnterKeyShow;
-        public event EventHandler SuccessDialog;
-        public event Action Completed;
 
-        /// <summary>
-        /// State is held in CurrentState through accessor lambdas, so the machine can start in any
-        /// given state.
-        /// </summary>
         public WebPackStateMachine(IExecutor wrapper, WebPackSellingState initial = WebPackSellingState.Initial)
+            : base(wrapper, initial, WebPackStateMachineTrigger.SuccessDialogOkClicked, WebPackStateMachineTrigger.CompletedEventFired)
         {
-            _wrapper = wrapper;
-            CurrentState = initial;
-            _stateMachine = new StateMachine<WebPackSellingState, WebPackStateMachineTrigger>(
-                () => CurrentState,
-                s => CurrentState = s);
-
             // From Initial the flow starts either at the offer or, when a key is already
             // installed, at the installed-key screen.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.Initial)
                 .Permit(WebPackStateMachineTrigger.OfferShow, WebPackSellingState.Offer)
                 .Permit(WebPackStateMachineTrigger.EnterKeyInstalledShow, WebPackSellingState.EnterKeyInstalled);
 
             // Closing the first offer leads to the discount offer instead of ending the flow.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.Offer)
                 .Permit(WebPackStateMachineTrigger.OfferPayPalButtonClicked, WebPackSellingState.OpenPayPalUrl)
                 .Permit(WebPackStateMachineTrigger.OfferFastSpringButtonClicked, WebPackSellingState.OpenFastSpringUrl)
@@ -63,7 +34,7 @@ namespace Monetization.Packs
 
             // The discount is the last chance: closing it completes the flow, and its branches go
             // to FromDiscount states.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.DiscountOffer)
                 .Permit(WebPackStateMachineTrigger.OfferPayPalButtonClicked, WebPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(WebPackStateMachineTrigger.OfferFastSpringButtonClicked, WebPackSellingState.OpenFastSpringUrlFromDiscount)
@@ -73,30 +44,30 @@ namespace Monetization.Packs
 
             // Entry actions are bound to the parameterized trigger so the offer passed to Fire
             // reaches the handler; firing without parameters would fail on extraction.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.OpenPayPalUrl)
                 .Permit(WebPackStateMachineTrigger.UrlOpened, WebPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(WebPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
             // After payment opens, key entry goes to the FromDiscount variant so that closing does
             // not show the discount twice.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(WebPackStateMachineTrigger.UrlOpened, WebPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(WebPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.OpenFastSpringUrl)
                 .Permit(WebPackStateMachineTrigger.UrlOpened, WebPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(WebPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.OpenFastSpringUrlFromDiscount)
                 .Permit(WebPackStateMachineTrigger.UrlOpened, WebPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(WebPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
             // Get key returns to the offer; closing moves on to the discount offer.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKey)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.DiscountOffer)
                 .Permit(WebPackStateMachineTrigger.EnterKeyTyping, WebPackSellingState.EnterKeyTyping)
@@ -104,7 +75,7 @@ namespace Monetization.Packs
                 .OnEntry(OnEnterKeyShow);
 
             // Get key goes back to the discount offer, and closing completes the flow.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKeyFromDiscount)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.Completed)
                 .Permit(WebPackStateMachineTrigger.EnterKeyTyping, WebPackSellingState.EnterKeyTypingFromDiscount)
@@ -113,7 +84,7 @@ namespace Monetization.Packs
 
             // Reentry lets each keystroke fire EnterKeyTyping again and raise the typing event
             // with the new key.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKeyTyping)
                 .PermitReentry(WebPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.DiscountOffer)
@@ -123,7 +94,7 @@ namespace Monetization.Packs
 
             // Both typing states lead to the same EnterKeyAccept state, so after acceptance the
             // discount origin is no longer known.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKeyTypingFromDiscount)
                 .PermitReentry(WebPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.Completed)
@@ -133,7 +104,7 @@ namespace Monetization.Packs
 
             // Accepting requires the key as a parameter; the success dialog follows only when the
             // outer code fires SuccessDialogShow.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKeyAccept)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.Completed)
                 .Permit(WebPackStateMachineTrigger.SuccessDialogShow, WebPackSellingState.SuccessDialog)
@@ -141,14 +112,14 @@ namespace Monetization.Packs
 
             // Closing the installed-key screen returns to Initial without passing through
             // Completed, so Completed is not raised.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.EnterKeyInstalled)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.Initial)
                 .OnEntryFrom(WrapTriggerWithParameters(WebPackStateMachineTrigger.EnterKeyInstalledShow), OnEnterKeyInstalledShow);
 
             // The success dialog is modal: once its handlers return, the user has dismissed it,
             // so the entry action fires SuccessDialogOkClicked itself.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.SuccessDialog)
                 .Permit(WebPackStateMachineTrigger.CloseClicked, WebPackSellingState.Completed)
                 .Permit(WebPackStateMachineTrigger.SuccessDialogOkClicked, WebPackSellingState.Completed)
@@ -156,138 +127,20 @@ namespace Monetization.Packs
 
             // Completed resets itself to Initial through CompletedEventFired, which the entry
             // action fires.
-            _stateMachine
+            Machine
                 .Configure(WebPackSellingState.Completed)
                 .Permit(WebPackStateMachineTrigger.CompletedEventFired, WebPackSellingState.Initial)
                 .OnEntry(OnCompleted);
         }
 
-        public WebPackSellingState CurrentState { get; private set; }
-
-        /// <summary>
-        /// Every trigger is wrapped as parameterized; the handler reads parameters[0], so
-        /// parameterized triggers need at least one argument.
-        /// </summary>
-        public void Fire(WebPackStateMachineTrigger trigger, params object[] parameters)
-        {
-            try
-            {
-                _triggersStack.Push(trigger);
-                var parameterizedTrigger = WrapTriggerWithParameters(trigger);
-                _stateMachine.Fire<object>(parameterizedTrigger, parameters);
-            }
-            catch (InvalidOperationException exception)
-            {
-                var builder = new StringBuilder();
-                builder.AppendLine(exception.Message);
-                builder.AppendLine("Triggers stack:");
-                WebPackStateMachineTrigger triggerFromStack;
-                // Popping empties the history, so a later error lists only triggers fired after
-                // this one.
-                while (_triggersStack.TryPop(out triggerFromStack))
-                    builder.AppendLine(triggerFromStack.ToString());
-
-                throw new InvalidOperationException(builder.ToString(), exception);
-            }
-        }
-
-        /// <summary>
-        /// Stateless hands the params array to the handler as one object, so the offer is its first
-        /// element.
-        /// </summary>
-        private static Payments.IOffer ExtractOfferFrom(object param)
-        {
-            return (Payments.IOffer)(((object[])param)[0]);
-        }
-
-        private static string ExtractKeyFrom(object param)
-        {
-            return (string)(((object[])param)[0]);
-        }
-
-        private StateMachine<WebPackSellingState, WebPackStateMachineTrigger>.TriggerWithParameters<object>
-            WrapTriggerWithParameters(WebPackStateMachineTrigger trigger)
-        {
-            return new StateMachine<WebPackSellingState, WebPackStateMachineTrigger>.TriggerWithParameters<object>(trigger);
-        }
-
-        /// <summary>
-        /// The reset trigger is fired inside the executor so it runs after the Completed transition
-        /// has finished, not nested inside it.
-        /// </summary>
-        private void OnCompleted()
-        {
-            // The Completed handler runs before the reset, so it still sees CurrentState as
-            // Completed.
-            _wrapper.Execute(() =>
-            {
-                Completed?.Invoke();
-                Fire(WebPackStateMachineTrigger.CompletedEventFired);
-            });
-        }
-
-        private void OnSuccessDialog()
-        {
-            _wrapper.Execute(() =>
-            {
-                SuccessDialog?.Invoke(this, EventArgs.Empty);
-                Fire(WebPackStateMachineTrigger.SuccessDialogOkClicked);
-            });
-        }
-
-        private void OnUrlFastspringOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlFastspringOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
-        }
-
-        private void OnUrlPayPalOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlPayPalOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
-        }
-
         private void OnOfferShow()
         {
-            _wrapper.Execute(() => OfferShow?.Invoke(this, EventArgs.Empty));
+            Executor.Execute(() => OfferShow?.Invoke(this, EventArgs.Empty));
         }
 
         private void OnDiscountOfferShow()
         {
-            _wrapper.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyShow()
-        {
-            _wrapper.Execute(() => EnterKeyShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyTyping(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyTyping?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyAccept(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyAccept?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyInstalledShow(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyInstalled?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
+            Executor.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Concurrent;
-using System.Text;
 using Common.Tools;
 using Stateless;
 
@@ -12,45 +10,19 @@ namespace Monetization.Packs.Downloader
     /// the flow instead of showing the discount again.
     /// The barrier may come first, and declining the sale ends with the gift.
     /// </summary>
-    public class PremiumPackStateMachine : IPremiumPackStateMachine
+    public class PremiumPackStateMachine : PackStateMachineBase<PremiumPackSellingState, PremiumPackStateMachineTrigger>, IPremiumPackStateMachine
     {
-        /// <summary>
-        /// Records every fired trigger so an invalid transition can be reported with the history
-        /// that led to it.
-        /// </summary>
-        private readonly ConcurrentStack<PremiumPackStateMachineTrigger> _triggersStack = new ConcurrentStack<PremiumPackStateMachineTrigger>();
-
-        private readonly IExecutor _wrapper;
-        private readonly StateMachine<PremiumPackSellingState, PremiumPackStateMachineTrigger> _stateMachine;
-
-        public event EventHandler<OfferAcceptedEventArgs> UrlFastspringOpening;
-        public event EventHandler<OfferAcceptedEventArgs> UrlPayPalOpening;
         public event EventHandler BarrierShow;
         public event EventHandler GiftShow;
         public event EventHandler<OfferShownEventArgs> OfferShow;
         public event EventHandler DiscountOfferShow;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyTyping;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyAccept;
-        public event EventHandler<KeyChangedEventArgs> EnterKeyInstalled;
-        public event EventHandler EnterKeyShow;
-        public event EventHandler SuccessDialog;
-        public event Action Completed;
 
-        /// <summary>
-        /// State is held in CurrentState through accessor lambdas, so the machine can start in any
-        /// given state.
-        /// </summary>
         public PremiumPackStateMachine(IExecutor wrapper, PremiumPackSellingState initial = PremiumPackSellingState.Initial)
+            : base(wrapper, initial, PremiumPackStateMachineTrigger.SuccessDialogOkClicked, PremiumPackStateMachineTrigger.CompletedEventFired)
         {
-            _wrapper = wrapper;
-            CurrentState = initial;
-            _stateMachine = new StateMachine<PremiumPackSellingState, PremiumPackStateMachineTrigger>(
-                () => CurrentState,
-                s => CurrentState = s);
-
             // From Initial the flow starts at the offer, at the barrier or, when a key is already
             // installed, at the installed-key screen.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.Initial)
                 .Permit(PremiumPackStateMachineTrigger.OfferShow, PremiumPackSellingState.Offer)
                 .Permit(PremiumPackStateMachineTrigger.EnterKeyInstalledShow, PremiumPackSellingState.EnterKeyInstalled)
@@ -58,14 +30,14 @@ namespace Monetization.Packs.Downloader
 
             // Accepting the barrier shows the offer; closing it declines the sale, which leads to
             // the gift.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.Barrier)
                 .Permit(PremiumPackStateMachineTrigger.OfferShow, PremiumPackSellingState.Offer)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.GiftStateRouter)
                 .OnEntry(OnBarrierShow);
 
             // Closing the first offer leads to the discount offer instead of ending the flow.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.Offer)
                 .Permit(PremiumPackStateMachineTrigger.OfferPayPalButtonClicked, PremiumPackSellingState.OpenPayPalUrl)
                 .Permit(PremiumPackStateMachineTrigger.OfferFastSpringButtonClicked, PremiumPackSellingState.OpenFastSpringUrl)
@@ -75,7 +47,7 @@ namespace Monetization.Packs.Downloader
 
             // The discount is the last chance: closing it declines the sale and leads to the gift,
             // and its branches go to FromDiscount states.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.DiscountOffer)
                 .Permit(PremiumPackStateMachineTrigger.OfferPayPalButtonClicked, PremiumPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(PremiumPackStateMachineTrigger.OfferFastSpringButtonClicked, PremiumPackSellingState.OpenFastSpringUrlFromDiscount)
@@ -85,30 +57,30 @@ namespace Monetization.Packs.Downloader
 
             // Entry actions are bound to the parameterized trigger so the offer passed to Fire
             // reaches the handler; firing without parameters would fail on extraction.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.OpenPayPalUrl)
                 .Permit(PremiumPackStateMachineTrigger.UrlOpened, PremiumPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(PremiumPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
             // After payment opens, key entry goes to the FromDiscount variant so that closing does
             // not show the discount twice.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.OpenPayPalUrlFromDiscount)
                 .Permit(PremiumPackStateMachineTrigger.UrlOpened, PremiumPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(PremiumPackStateMachineTrigger.OfferPayPalButtonClicked), OnUrlPayPalOpening);
 
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.OpenFastSpringUrl)
                 .Permit(PremiumPackStateMachineTrigger.UrlOpened, PremiumPackSellingState.EnterKey)
                 .OnEntryFrom(WrapTriggerWithParameters(PremiumPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.OpenFastSpringUrlFromDiscount)
                 .Permit(PremiumPackStateMachineTrigger.UrlOpened, PremiumPackSellingState.EnterKeyFromDiscount)
                 .OnEntryFrom(WrapTriggerWithParameters(PremiumPackStateMachineTrigger.OfferFastSpringButtonClicked), OnUrlFastspringOpening);
 
             // Get key returns to the offer; closing moves on to the discount offer.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKey)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.DiscountOffer)
                 .Permit(PremiumPackStateMachineTrigger.EnterKeyTyping, PremiumPackSellingState.EnterKeyTyping)
@@ -116,7 +88,7 @@ namespace Monetization.Packs.Downloader
                 .OnEntry(OnEnterKeyShow);
 
             // Get key goes back to the discount offer, and closing declines the sale.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKeyFromDiscount)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.GiftStateRouter)
                 .Permit(PremiumPackStateMachineTrigger.EnterKeyTyping, PremiumPackSellingState.EnterKeyTypingFromDiscount)
@@ -125,7 +97,7 @@ namespace Monetization.Packs.Downloader
 
             // Reentry lets each keystroke fire EnterKeyTyping again and raise the typing event
             // with the new key.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKeyTyping)
                 .PermitReentry(PremiumPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.DiscountOffer)
@@ -135,7 +107,7 @@ namespace Monetization.Packs.Downloader
 
             // Both typing states lead to the same EnterKeyAccept state, so after acceptance the
             // discount origin is no longer known.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKeyTypingFromDiscount)
                 .PermitReentry(PremiumPackStateMachineTrigger.EnterKeyTyping)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.GiftStateRouter)
@@ -145,7 +117,7 @@ namespace Monetization.Packs.Downloader
 
             // Accepting requires the key as a parameter; the success dialog follows only when the
             // outer code fires SuccessDialogShow.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKeyAccept)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.Completed)
                 .Permit(PremiumPackStateMachineTrigger.SuccessDialogShow, PremiumPackSellingState.SuccessDialog)
@@ -153,14 +125,14 @@ namespace Monetization.Packs.Downloader
 
             // Closing the installed-key screen returns to Initial without passing through
             // Completed, so Completed is not raised.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.EnterKeyInstalled)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.Initial)
                 .OnEntryFrom(WrapTriggerWithParameters(PremiumPackStateMachineTrigger.EnterKeyInstalledShow), OnEnterKeyInstalledShow);
 
             // The success dialog is modal: once its handlers return, the user has dismissed it,
             // so the entry action fires SuccessDialogOkClicked itself.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.SuccessDialog)
                 .Permit(PremiumPackStateMachineTrigger.CloseClicked, PremiumPackSellingState.Completed)
                 .Permit(PremiumPackStateMachineTrigger.SuccessDialogOkClicked, PremiumPackSellingState.Completed)
@@ -168,7 +140,7 @@ namespace Monetization.Packs.Downloader
 
             // Every close that declines the sale comes here, and the router moves on to the gift at
             // once. After a purchase Completed follows without the gift.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.GiftStateRouter)
                 .Permit(PremiumPackStateMachineTrigger.GiftShow, PremiumPackSellingState.GiftShow)
                 .Permit(PremiumPackStateMachineTrigger.GiftSkip, PremiumPackSellingState.Completed)
@@ -176,106 +148,17 @@ namespace Monetization.Packs.Downloader
 
             // The wizard shows the gift popup (or skips it when the gift is already obtained) and
             // reports nothing back, so the flow completes once the event has been raised.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.GiftShow)
                 .Permit(PremiumPackStateMachineTrigger.GiftWasShown, PremiumPackSellingState.Completed)
                 .OnEntry(OnGiftShow);
 
             // Completed resets itself to Initial through CompletedEventFired, which the entry
             // action fires.
-            _stateMachine
+            Machine
                 .Configure(PremiumPackSellingState.Completed)
                 .Permit(PremiumPackStateMachineTrigger.CompletedEventFired, PremiumPackSellingState.Initial)
                 .OnEntry(OnCompleted);
-        }
-
-        public PremiumPackSellingState CurrentState { get; private set; }
-
-        /// <summary>
-        /// Every trigger is wrapped as parameterized; the handler reads parameters[0], so
-        /// parameterized triggers need at least one argument.
-        /// </summary>
-        public void Fire(PremiumPackStateMachineTrigger trigger, params object[] parameters)
-        {
-            try
-            {
-                _triggersStack.Push(trigger);
-                var parameterizedTrigger = WrapTriggerWithParameters(trigger);
-                _stateMachine.Fire<object>(parameterizedTrigger, parameters);
-            }
-            catch (InvalidOperationException exception)
-            {
-                var builder = new StringBuilder();
-                builder.AppendLine(exception.Message);
-                builder.AppendLine("Triggers stack:");
-                PremiumPackStateMachineTrigger triggerFromStack;
-                // Popping empties the history, so a later error lists only triggers fired after
-                // this one.
-                while (_triggersStack.TryPop(out triggerFromStack))
-                    builder.AppendLine(triggerFromStack.ToString());
-
-                throw new InvalidOperationException(builder.ToString(), exception);
-            }
-        }
-
-        /// <summary>
-        /// Stateless hands the params array to the handler as one object, so the offer is its first
-        /// element.
-        /// </summary>
-        private static Payments.IOffer ExtractOfferFrom(object param)
-        {
-            return (Payments.IOffer)(((object[])param)[0]);
-        }
-
-        private static string ExtractKeyFrom(object param)
-        {
-            return (string)(((object[])param)[0]);
-        }
-
-        private StateMachine<PremiumPackSellingState, PremiumPackStateMachineTrigger>.TriggerWithParameters<object>
-            WrapTriggerWithParameters(PremiumPackStateMachineTrigger trigger)
-        {
-            return new StateMachine<PremiumPackSellingState, PremiumPackStateMachineTrigger>.TriggerWithParameters<object>(trigger);
-        }
-
-        /// <summary>
-        /// The reset trigger is fired inside the executor so it runs after the Completed transition
-        /// has finished, not nested inside it.
-        /// </summary>
-        private void OnCompleted()
-        {
-            // The Completed handler runs before the reset, so it still sees CurrentState as
-            // Completed.
-            _wrapper.Execute(() =>
-            {
-                Completed?.Invoke();
-                Fire(PremiumPackStateMachineTrigger.CompletedEventFired);
-            });
-        }
-
-        private void OnSuccessDialog()
-        {
-            _wrapper.Execute(() =>
-            {
-                SuccessDialog?.Invoke(this, EventArgs.Empty);
-                Fire(PremiumPackStateMachineTrigger.SuccessDialogOkClicked);
-            });
-        }
-
-        private void OnUrlFastspringOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlFastspringOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
-        }
-
-        private void OnUrlPayPalOpening(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                UrlPayPalOpening?.Invoke(this, new OfferAcceptedEventArgs(ExtractOfferFrom(param)));
-            });
         }
 
         /// <summary>
@@ -284,22 +167,22 @@ namespace Monetization.Packs.Downloader
         private void OnOfferShow(StateMachine<PremiumPackSellingState, PremiumPackStateMachineTrigger>.Transition transition)
         {
             var afterBarrier = transition.Source == PremiumPackSellingState.Barrier;
-            _wrapper.Execute(() => OfferShow?.Invoke(this, new OfferShownEventArgs(afterBarrier)));
+            Executor.Execute(() => OfferShow?.Invoke(this, new OfferShownEventArgs(afterBarrier)));
         }
 
         private void OnBarrierShow()
         {
-            _wrapper.Execute(() => BarrierShow?.Invoke(this, EventArgs.Empty));
+            Executor.Execute(() => BarrierShow?.Invoke(this, EventArgs.Empty));
         }
 
         private void OnGiftStateRouter()
         {
-            _wrapper.Execute(() => Fire(PremiumPackStateMachineTrigger.GiftShow));
+            Executor.Execute(() => Fire(PremiumPackStateMachineTrigger.GiftShow));
         }
 
         private void OnGiftShow()
         {
-            _wrapper.Execute(() =>
+            Executor.Execute(() =>
             {
                 GiftShow?.Invoke(this, EventArgs.Empty);
                 Fire(PremiumPackStateMachineTrigger.GiftWasShown);
@@ -308,36 +191,7 @@ namespace Monetization.Packs.Downloader
 
         private void OnDiscountOfferShow()
         {
-            _wrapper.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyShow()
-        {
-            _wrapper.Execute(() => EnterKeyShow?.Invoke(this, EventArgs.Empty));
-        }
-
-        private void OnEnterKeyTyping(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyTyping?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyAccept(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyAccept?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
-        }
-
-        private void OnEnterKeyInstalledShow(object param)
-        {
-            _wrapper.Execute(() =>
-            {
-                EnterKeyInstalled?.Invoke(this, new KeyChangedEventArgs(ExtractKeyFrom(param)));
-            });
+            Executor.Execute(() => DiscountOfferShow?.Invoke(this, EventArgs.Empty));
         }
     }
 }
