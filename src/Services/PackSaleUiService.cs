@@ -1,7 +1,6 @@
 using System;
 using Common.DravotoDialogs;
 using Common.Services;
-using Common.Tools;
 using Monetization.ResultHandlers;
 using Monetization.ViewModels;
 
@@ -12,52 +11,22 @@ namespace Monetization.Services
     /// key entry, and shows the barrier and gift popups in windows of their own.
     /// InitializeViewModels must run exactly once before the other members that use the container.
     /// </summary>
-    public class PackSaleUiService : IPackSaleUiService, IPackSaleUiServiceSpy
+    public class PackSaleUiService : PackSaleUiServiceBase<IPackStateViewModel>, IPackSaleUiService, IPackSaleUiServiceSpy
     {
         private readonly IPackViewModelsFactory _packViewModelsFactory;
         private readonly INavigator _navigator;
-        private readonly INotifyDialogShower _notifyDialogShower;
-
-        /// <summary>
-        /// Whether the container is on screen, so NavigateTo is called once per showing.
-        /// </summary>
-        private bool _containerViewVisible;
-
-        private bool _isInitialized;
-
-        private IEnterKeyResultHandler _enterKeyHandler;
 
         public PackSaleUiService(IPackViewModelsFactory packViewModelsFactory, INavigator navigator, INotifyDialogShower notifyDialogShower)
+            : base(navigator, notifyDialogShower)
         {
             _packViewModelsFactory = packViewModelsFactory;
             _navigator = navigator;
-            _notifyDialogShower = notifyDialogShower;
         }
 
-        public IPackStateViewModel ContainerViewModel { get; private set; }
-
-        public void InitializeViewModels(IOfferResultHandler handler, IEnterKeyResultHandler enterKeyHandler)
+        protected override IEnterKeyViewModel EnterKeyViewModel
         {
-            if (_isInitialized)
-            {
-                throw new InvalidOperationException("Already initialized");
-            }
-
-            _isInitialized = true;
-            _enterKeyHandler = enterKeyHandler;
-            ContainerViewModel = _packViewModelsFactory.CreatePackContainerViewModel();
-
-            ContainerViewModel.OfferViewModel = _packViewModelsFactory.CreateOfferViewModel();
-            InitializeOfferViewModel(ContainerViewModel.OfferViewModel, handler);
-            ContainerViewModel.DiscountOfferViewModel = _packViewModelsFactory.CreateDiscountOfferViewModel();
-            InitializeOfferViewModel(ContainerViewModel.DiscountOfferViewModel, handler);
-            InitializeEnterKeyViewModel(enterKeyHandler);
-
-            // The window closes itself. The flag is reset before the handler runs, so a view the
-            // handler shows next (the discount offer after the offer) navigates again, whether the
-            // state machine raises its events at once or later.
-            ContainerViewModel.CloseClicked += () => _containerViewVisible = false;
-            ContainerViewModel.CloseClicked += handler.HandleClose;
+            get => ContainerViewModel.EnterKeyViewModel;
+            set => ContainerViewModel.EnterKeyViewModel = value;
         }
 
         public void ShowBarrier(IBarrierViewModel barierViewModel, IBarrierHandler handler)
@@ -99,147 +68,32 @@ namespace Monetization.Services
             ShowInContainer(ContainerViewModel.DiscountOfferViewModel);
         }
 
-        public void ShowEnterKey()
+        protected override IPackStateViewModel CreateContainerViewModel()
         {
-            EnsureInitialized();
-
-            ShowInContainer(ContainerViewModel.EnterKeyViewModel);
+            return _packViewModelsFactory.CreatePackContainerViewModel();
         }
 
-        /// <summary>
-        /// Replaces the key entry with a fresh, read-only one that shows the installed key as valid.
-        /// It is switched to before the key is applied, since a hidden key entry ignores writes.
-        /// Its accept and enter buttons close the window and end the screen through the close
-        /// handler.
-        /// </summary>
-        public void ShowEnterKeyInstalled(string key)
+        protected override IEnterKeyViewModel CreateEnterKeyViewModel()
         {
-            EnsureInitialized();
-
-            var enterKeyViewModel = _packViewModelsFactory.CreateEnterKeyViewModel();
-            Action endInstalledScreen = () =>
-            {
-                CloseEnterKey();
-                _enterKeyHandler.HandleClose();
-            };
-            enterKeyViewModel.OnAcceptButtonClicked += k => endInstalledScreen();
-            enterKeyViewModel.OnEnterKeyButtonClicked += (o, args) => endInstalledScreen();
-            ContainerViewModel.EnterKeyViewModel = enterKeyViewModel;
-            ContainerViewModel.SwitchTo(enterKeyViewModel);
-
-            ApplyKeyValidationResult(new KeyValidationResult(
-                isKeyValid: true,
-                emailInsteadOfKey: false,
-                key: key,
-                isKeyHacked: false,
-                isUrlFallback: false,
-                isKeyExpired: false));
-            enterKeyViewModel.IsEnterKeyFieldDisabled = true;
-            EnsureContainerViewVisible();
+            return _packViewModelsFactory.CreateEnterKeyViewModel();
         }
 
-        /// <summary>
-        /// Writes the key only when it differs, since writing it reports a key change again.
-        /// </summary>
-        public void ApplyKeyValidationResult(KeyValidationResult keyValidationResult)
+        protected override void InitializeOfferViewModels(IOfferResultHandler handler)
         {
-            EnsureInitialized();
-
-            IEnterKeyViewModel enterKeyViewModel = ContainerViewModel.EnterKeyViewModel;
-            if (enterKeyViewModel.Key != keyValidationResult.Key)
-            {
-                enterKeyViewModel.Key = keyValidationResult.Key;
-            }
-
-            enterKeyViewModel.KeyValidationResult = keyValidationResult;
+            ContainerViewModel.OfferViewModel = _packViewModelsFactory.CreateOfferViewModel();
+            InitializeOfferViewModel(ContainerViewModel.OfferViewModel, handler);
+            ContainerViewModel.DiscountOfferViewModel = _packViewModelsFactory.CreateDiscountOfferViewModel();
+            InitializeOfferViewModel(ContainerViewModel.DiscountOfferViewModel, handler);
         }
 
-        public void ShowSuccessDialog()
+        protected override void AddCloseHandler(Action handler)
         {
-            _notifyDialogShower.Show();
+            ContainerViewModel.CloseClicked += handler;
         }
 
-        public void CloseEnterKey()
-        {
-            EnsureInitialized();
-
-            _navigator.CloseByInstance(ContainerViewModel);
-            _containerViewVisible = false;
-        }
-
-        /// <summary>
-        /// Runs the action at once, with the key field disabled meanwhile; the field's previous
-        /// state comes back afterwards, also when the action throws.
-        /// </summary>
-        public void ExecuteInDisabledKeyEnterContext(Action action)
-        {
-            EnsureInitialized();
-
-            IEnterKeyViewModel enterKeyViewModel = ContainerViewModel.EnterKeyViewModel;
-            bool wasDisabled = enterKeyViewModel.IsEnterKeyFieldDisabled;
-            enterKeyViewModel.IsEnterKeyFieldDisabled = true;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                enterKeyViewModel.IsEnterKeyFieldDisabled = wasDisabled;
-            }
-        }
-
-        private void InitializeOfferViewModel(IOfferViewModelBase offerViewModel, IOfferResultHandler handler)
-        {
-            offerViewModel.OnAlreadyHaveKeyButtonClicked += handler.HandleAlreadyHaveKey;
-            offerViewModel.OnPayPalButtonClicked += handler.HandlePayWithPayPal;
-            offerViewModel.OnFastSpringButtonClicked += handler.HandlePayWithFastSpring;
-        }
-
-        /// <summary>
-        /// The link handlers read the key from the container when clicked, so they use the current
-        /// key entry and its latest text.
-        /// </summary>
-        private void InitializeEnterKeyViewModel(IEnterKeyResultHandler enterKeyHandler)
-        {
-            ContainerViewModel.EnterKeyViewModel = _packViewModelsFactory.CreateEnterKeyViewModel();
-            ContainerViewModel.EnterKeyViewModel.OnAcceptButtonClicked += enterKeyHandler.HandleEnteredKeyAccept;
-            ContainerViewModel.EnterKeyViewModel.PropertyChanged += (o, args) =>
-            {
-                if (args.PropertyName == nameof(IEnterKeyViewModel.Key))
-                {
-                    enterKeyHandler.HandleKeyChanged(ContainerViewModel.EnterKeyViewModel.Key);
-                }
-            };
-            ContainerViewModel.EnterKeyViewModel.OnGetKeyLinkClicked += (o, args) => enterKeyHandler.HandleGetKeyLink();
-            ContainerViewModel.EnterKeyViewModel.OnReactivateKeyClicked += (o, args) => enterKeyHandler.HandleReactivateKeyLink(
-                ContainerViewModel.EnterKeyViewModel.Key);
-            ContainerViewModel.EnterKeyViewModel.OnEnterKeyButtonClicked += (o, args) => enterKeyHandler.HandleEnteredKeyAccept(
-                ContainerViewModel.EnterKeyViewModel.Key);
-            ContainerViewModel.EnterKeyViewModel.OnGetFreeKeyClicked += (o, args) => enterKeyHandler.HandleGetFreeKeyLink(
-                ContainerViewModel.EnterKeyViewModel.Key);
-        }
-
-        private void ShowInContainer(IViewModelWithVisibility viewModel)
+        protected override void SwitchTo(IViewModelWithVisibility viewModel)
         {
             ContainerViewModel.SwitchTo(viewModel);
-            EnsureContainerViewVisible();
-        }
-
-        private void EnsureContainerViewVisible()
-        {
-            if (!_containerViewVisible)
-            {
-                _containerViewVisible = true;
-                _navigator.NavigateTo(ContainerViewModel);
-            }
-        }
-
-        private void EnsureInitialized()
-        {
-            if (!_isInitialized)
-            {
-                throw new InvalidOperationException("Not initialized");
-            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Common.DravotoDialogs;
 using Common.Services;
-using Common.Tools;
 using Monetization.ResultHandlers;
 using Monetization.ViewModels;
 
@@ -12,49 +11,20 @@ namespace Monetization.Services.SuperSale
     /// entry; PackSaleUiService without the discount offer, barrier and gift.
     /// InitializeViewModels must run exactly once before the other members that use the container.
     /// </summary>
-    public class SuperSalePackUiService : ISuperSalePackUiService, ISuperSalePackUiServiceSpy
+    public class SuperSalePackUiService : PackSaleUiServiceBase<ISuperSalePackStateViewModel>, ISuperSalePackUiService, ISuperSalePackUiServiceSpy
     {
         private readonly ISuperSalePackViewModelsFactory _viewModelsFactory;
-        private readonly INavigator _navigator;
-        private readonly INotifyDialogShower _notifyDialogShower;
-
-        /// <summary>
-        /// Whether the container is on screen, so NavigateTo is called once per showing.
-        /// </summary>
-        private bool _containerViewVisible;
-
-        private bool _isInitialized;
-
-        private IEnterKeyResultHandler _enterKeyHandler;
 
         public SuperSalePackUiService(ISuperSalePackViewModelsFactory viewModelsFactory, INavigator navigator, INotifyDialogShower notifyDialogShower)
+            : base(navigator, notifyDialogShower)
         {
             _viewModelsFactory = viewModelsFactory;
-            _navigator = navigator;
-            _notifyDialogShower = notifyDialogShower;
         }
 
-        public ISuperSalePackStateViewModel ContainerViewModel { get; private set; }
-
-        public void InitializeViewModels(IOfferResultHandler handler, IEnterKeyResultHandler enterKeyHandler)
+        protected override IEnterKeyViewModel EnterKeyViewModel
         {
-            if (_isInitialized)
-            {
-                throw new InvalidOperationException("Already initialized");
-            }
-
-            _isInitialized = true;
-            _enterKeyHandler = enterKeyHandler;
-            ContainerViewModel = _viewModelsFactory.CreatePackContainerViewModel();
-
-            ContainerViewModel.OfferViewModel = _viewModelsFactory.CreateOfferViewModel();
-            InitializeOfferViewModel(ContainerViewModel.OfferViewModel, handler);
-            InitializeEnterKeyViewModel(enterKeyHandler);
-
-            // The window closes itself. The flag is reset before the handler runs, so a view the
-            // handler shows next navigates again, as in PackSaleUiService.
-            ContainerViewModel.OnCloseClicked += () => _containerViewVisible = false;
-            ContainerViewModel.OnCloseClicked += handler.HandleClose;
+            get => ContainerViewModel.EnterKeyViewModel;
+            set => ContainerViewModel.EnterKeyViewModel = value;
         }
 
         public void ShowOffer()
@@ -64,147 +34,30 @@ namespace Monetization.Services.SuperSale
             ShowInContainer(ContainerViewModel.OfferViewModel);
         }
 
-        public void ShowEnterKey()
+        protected override ISuperSalePackStateViewModel CreateContainerViewModel()
         {
-            EnsureInitialized();
-
-            ShowInContainer(ContainerViewModel.EnterKeyViewModel);
+            return _viewModelsFactory.CreatePackContainerViewModel();
         }
 
-        /// <summary>
-        /// Replaces the key entry with a fresh, read-only one that shows the installed key as valid.
-        /// It is switched to before the key is applied, since a hidden key entry ignores writes.
-        /// Its accept and enter buttons close the window and end the screen through the close
-        /// handler.
-        /// </summary>
-        public void ShowEnterKeyInstalled(string key)
+        protected override IEnterKeyViewModel CreateEnterKeyViewModel()
         {
-            EnsureInitialized();
-
-            var enterKeyViewModel = _viewModelsFactory.CreateEnterKeyViewModel();
-            Action endInstalledScreen = () =>
-            {
-                CloseEnterKey();
-                _enterKeyHandler.HandleClose();
-            };
-            enterKeyViewModel.OnAcceptButtonClicked += k => endInstalledScreen();
-            enterKeyViewModel.OnEnterKeyButtonClicked += (o, args) => endInstalledScreen();
-            ContainerViewModel.EnterKeyViewModel = enterKeyViewModel;
-            ContainerViewModel.SwitchTo(enterKeyViewModel);
-
-            ApplyKeyValidationResult(new KeyValidationResult(
-                isKeyValid: true,
-                emailInsteadOfKey: false,
-                key: key,
-                isKeyHacked: false,
-                isUrlFallback: false,
-                isKeyExpired: false));
-            enterKeyViewModel.IsEnterKeyFieldDisabled = true;
-            EnsureContainerViewVisible();
+            return _viewModelsFactory.CreateEnterKeyViewModel();
         }
 
-        /// <summary>
-        /// Writes the key only when it differs, since writing it reports a key change again.
-        /// </summary>
-        public void ApplyKeyValidationResult(KeyValidationResult keyValidationResult)
+        protected override void InitializeOfferViewModels(IOfferResultHandler handler)
         {
-            EnsureInitialized();
-
-            IEnterKeyViewModel enterKeyViewModel = ContainerViewModel.EnterKeyViewModel;
-            if (enterKeyViewModel.Key != keyValidationResult.Key)
-            {
-                enterKeyViewModel.Key = keyValidationResult.Key;
-            }
-
-            enterKeyViewModel.KeyValidationResult = keyValidationResult;
+            ContainerViewModel.OfferViewModel = _viewModelsFactory.CreateOfferViewModel();
+            InitializeOfferViewModel(ContainerViewModel.OfferViewModel, handler);
         }
 
-        public void ShowSuccessDialog()
+        protected override void AddCloseHandler(Action handler)
         {
-            _notifyDialogShower.Show();
+            ContainerViewModel.OnCloseClicked += handler;
         }
 
-        public void CloseEnterKey()
-        {
-            EnsureInitialized();
-
-            _navigator.CloseByInstance(ContainerViewModel);
-            _containerViewVisible = false;
-        }
-
-        /// <summary>
-        /// Runs the action at once, with the key field disabled meanwhile; the field's previous
-        /// state comes back afterwards, also when the action throws.
-        /// </summary>
-        public void ExecuteInDisabledKeyEnterContext(Action action)
-        {
-            EnsureInitialized();
-
-            IEnterKeyViewModel enterKeyViewModel = ContainerViewModel.EnterKeyViewModel;
-            bool wasDisabled = enterKeyViewModel.IsEnterKeyFieldDisabled;
-            enterKeyViewModel.IsEnterKeyFieldDisabled = true;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                enterKeyViewModel.IsEnterKeyFieldDisabled = wasDisabled;
-            }
-        }
-
-        private void InitializeOfferViewModel(ISingleOfferViewModel offerViewModel, IOfferResultHandler handler)
-        {
-            offerViewModel.OnAlreadyHaveKeyButtonClicked += handler.HandleAlreadyHaveKey;
-            offerViewModel.OnPayPalButtonClicked += handler.HandlePayWithPayPal;
-            offerViewModel.OnFastSpringButtonClicked += handler.HandlePayWithFastSpring;
-        }
-
-        /// <summary>
-        /// The link handlers read the key from the container when clicked, so they use the current
-        /// key entry and its latest text.
-        /// </summary>
-        private void InitializeEnterKeyViewModel(IEnterKeyResultHandler enterKeyHandler)
-        {
-            ContainerViewModel.EnterKeyViewModel = _viewModelsFactory.CreateEnterKeyViewModel();
-            ContainerViewModel.EnterKeyViewModel.OnAcceptButtonClicked += enterKeyHandler.HandleEnteredKeyAccept;
-            ContainerViewModel.EnterKeyViewModel.PropertyChanged += (o, args) =>
-            {
-                if (args.PropertyName == nameof(IEnterKeyViewModel.Key))
-                {
-                    enterKeyHandler.HandleKeyChanged(ContainerViewModel.EnterKeyViewModel.Key);
-                }
-            };
-            ContainerViewModel.EnterKeyViewModel.OnGetKeyLinkClicked += (o, args) => enterKeyHandler.HandleGetKeyLink();
-            ContainerViewModel.EnterKeyViewModel.OnReactivateKeyClicked += (o, args) => enterKeyHandler.HandleReactivateKeyLink(
-                ContainerViewModel.EnterKeyViewModel.Key);
-            ContainerViewModel.EnterKeyViewModel.OnEnterKeyButtonClicked += (o, args) => enterKeyHandler.HandleEnteredKeyAccept(
-                ContainerViewModel.EnterKeyViewModel.Key);
-            ContainerViewModel.EnterKeyViewModel.OnGetFreeKeyClicked += (o, args) => enterKeyHandler.HandleGetFreeKeyLink(
-                ContainerViewModel.EnterKeyViewModel.Key);
-        }
-
-        private void ShowInContainer(IViewModelWithVisibility viewModel)
+        protected override void SwitchTo(IViewModelWithVisibility viewModel)
         {
             ContainerViewModel.SwitchTo(viewModel);
-            EnsureContainerViewVisible();
-        }
-
-        private void EnsureContainerViewVisible()
-        {
-            if (!_containerViewVisible)
-            {
-                _containerViewVisible = true;
-                _navigator.NavigateTo(ContainerViewModel);
-            }
-        }
-
-        private void EnsureInitialized()
-        {
-            if (!_isInitialized)
-            {
-                throw new InvalidOperationException("Not initialized");
-            }
         }
     }
 }
