@@ -1,43 +1,17 @@
-using System;
-using System.Windows.Input;
-using Common.Commands;
 using Monetization.Services.TextProviders;
 
 namespace Monetization.ViewModels
 {
     /// <summary>
-    /// The video duration barrier: its texts, an accept button that leads to the offer and a
-    /// close button.
+    /// The video duration barrier.
     /// </summary>
-    public class VideoDurationConstraintPopupViewModel : ViewModelBase, IBarrierViewModel
+    public class VideoDurationConstraintPopupViewModel : DurationConstraintPopupViewModel
     {
         public VideoDurationConstraintPopupViewModel(IVideoDurationConstraintTextProvider textProvider)
+            : base(textProvider.VideoDurationConstraintHeader, textProvider.VideoDurationConstraintBodyText1,
+                textProvider.VideoDurationConstraintBodyText2Bold, textProvider.VideoDurationConstraintBodyText3,
+                textProvider.VideoDurationConstraintBodyButton)
         {
-            Header = textProvider.VideoDurationConstraintHeader;
-            BodyText1 = textProvider.VideoDurationConstraintBodyText1;
-            BodyText2Bold = textProvider.VideoDurationConstraintBodyText2Bold;
-            BodyText3 = textProvider.VideoDurationConstraintBodyText3;
-            ButtonText = textProvider.VideoDurationConstraintBodyButton;
-            AcceptOfferCommand = new DelegateCommand(() => AcceptOfferPressed?.Invoke());
-            CloseCommand = new DelegateCommand(() => ClosePressed?.Invoke());
         }
-
-        public event Action AcceptOfferPressed;
-
-        public event Action ClosePressed;
-
-        public string Header { get; }
-
-        public string BodyText1 { get; }
-
-        public string BodyText2Bold { get; }
-
-        public string BodyText3 { get; }
-
-        public string ButtonText { get; }
-
-        public ICommand AcceptOfferCommand { get; }
-
-        public ICommand CloseCommand { get; }
     }
 }
