@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Input;
-using Common.Commands;
 using Monetization.Model;
 using Monetization.Payments;
 using Monetization.Services.TextProviders;
@@ -11,21 +9,17 @@ namespace Monetization.ViewModels
     /// The discount ("giraffe") offer: one offer with two payment buttons and a countdown that
     /// runs while the view is shown. Without a countdown model the time stays zero.
     /// </summary>
-    public class DiscountOfferViewModel : ViewModelBase, IDiscountOfferViewModel
+    public class DiscountOfferViewModel : SingleOfferViewModelBase, IDiscountOfferViewModel
     {
         private readonly ICountdownModel _countdownModel;
 
-        private bool _isVisible;
-        private bool _isBusy;
         private TimeSpan _countdownTime;
 
         public DiscountOfferViewModel(IOffer offer, IDiscountOfferTextProvider textProvider,
             IPaymentsButtonTextProvider paymentsButtonTextProvider, ICountdownModel countdownModel)
+            : base(offer, paymentsButtonTextProvider.PayPalButtonText, paymentsButtonTextProvider.FastspringButtonText)
         {
-            Offer = offer;
             TextProvider = textProvider;
-            PayPalButtonText = paymentsButtonTextProvider.PayPalButtonText;
-            FastspringButtonText = paymentsButtonTextProvider.FastspringButtonText;
             _countdownModel = countdownModel;
             if (_countdownModel != null)
             {
@@ -33,35 +27,7 @@ namespace Monetization.ViewModels
             }
         }
 
-        public event Action<IOffer> OnPayPalButtonClicked;
-
-        public event Action<IOffer> OnFastSpringButtonClicked;
-
-        public event Action OnAlreadyHaveKeyButtonClicked;
-
-        public IOffer Offer { get; }
-
         public IDiscountOfferTextProvider TextProvider { get; }
-
-        public PaymentButtonCountsVariants PaymentButtonCountsVariant { get; } = PaymentButtonCountsVariants.TwoButtons;
-
-        public string PayPalButtonText { get; }
-
-        public string FastspringButtonText { get; }
-
-        public ICommand PayPalCommand => new DelegateCommand(() =>
-        {
-            IsBusy = true;
-            OnPayPalButtonClicked?.Invoke(Offer);
-        });
-
-        public ICommand FastSpringCommand => new DelegateCommand(() =>
-        {
-            IsBusy = true;
-            OnFastSpringButtonClicked?.Invoke(Offer);
-        });
-
-        public ICommand AlreadyHaveKeyCommand => new DelegateCommand(() => OnAlreadyHaveKeyButtonClicked?.Invoke());
 
         public TimeSpan CountdownTime
         {
@@ -78,49 +44,21 @@ namespace Monetization.ViewModels
 
         /// <summary>
         /// Showing starts the countdown and hiding stops it; the containers hide every view on each
-        /// switch, so only a change of visibility starts or stops it. Hiding also clears IsBusy.
+        /// switch, so only a change of visibility starts or stops it.
         /// </summary>
-        public bool IsVisible
+        protected override void OnVisibilityChanged()
         {
-            get
+            if (_countdownModel == null)
             {
-                return _isVisible;
+                return;
             }
-            set
+            if (IsVisible)
             {
-                bool changed = _isVisible != value;
-                _isVisible = value;
-                if (!_isVisible)
-                {
-                    IsBusy = false;
-                }
-
-                if (changed && _countdownModel != null)
-                {
-                    if (_isVisible)
-                    {
-                        _countdownModel.StartCountdown();
-                    }
-                    else
-                    {
-                        _countdownModel.StopCountdown();
-                    }
-                }
-
-                OnPropertyChanged(nameof(IsVisible));
+                _countdownModel.StartCountdown();
             }
-        }
-
-        public bool IsBusy
-        {
-            get
+            else
             {
-                return _isBusy;
-            }
-            set
-            {
-                _isBusy = value;
-                OnPropertyChanged(nameof(IsBusy));
+                _countdownModel.StopCountdown();
             }
         }
     }

@@ -8,7 +8,7 @@ namespace Monetization.ViewModels
     /// The king level offer: one offer with its header, subheader and features, and two payment
     /// buttons.
     /// </summary>
-    public class KingLevelOfferViewModel : SingleOfferViewModelBase
+    public class KingLevelOfferViewModel : SingleOfferViewModelBase, ISingleOfferViewModel
     {
         public KingLevelOfferViewModel(IOffer offer, IKingLevelFormTextProvider textProvider)
             : base(offer, textProvider.PayPalButtonText, textProvider.FastspringButtonText)

@@ -9,7 +9,7 @@ namespace Monetization.ViewModels
     /// One offer with two payment buttons and the already-have-key button. Like ExitOfferViewModel,
     /// a pay click marks it busy until it is hidden.
     /// </summary>
-    public abstract class SingleOfferViewModelBase : ViewModelBase, ISingleOfferViewModel
+    public abstract class SingleOfferViewModelBase : ViewModelBase, IOfferViewModelBase
     {
         private bool _isVisible;
         private bool _isBusy;
@@ -57,13 +57,25 @@ namespace Monetization.ViewModels
             }
             set
             {
+                bool changed = _isVisible != value;
                 _isVisible = value;
                 if (!_isVisible)
                 {
                     IsBusy = false;
                 }
+                if (changed)
+                {
+                    OnVisibilityChanged();
+                }
                 OnPropertyChanged(nameof(IsVisible));
             }
+        }
+
+        /// <summary>
+        /// Runs when the view is shown or hidden, not when IsVisible is set to the value it has.
+        /// </summary>
+        protected virtual void OnVisibilityChanged()
+        {
         }
 
         public bool IsBusy

@@ -9,7 +9,7 @@ namespace Monetization.ViewModels
     /// The super sale offer: the bundle the licences allow, its regular price beside the offer's
     /// sale price in the host's currency and culture, and two payment buttons.
     /// </summary>
-    public class SuperSaleOfferViewModel : SingleOfferViewModelBase
+    public class SuperSaleOfferViewModel : SingleOfferViewModelBase, ISingleOfferViewModel
     {
         private readonly IOfferCurrencyProvider _offerCurrencyProvider;
         private readonly SuperSalePacksSetModel _packsSetModel;
