@@ -155,8 +155,8 @@ namespace Monetization.Payments
                 return new Offer(exitOfferPriceProvider.GetUnlimitedPrice(), Products.DravotoVideoConverterMegaPackAvailableEverywhereOnWebOff, PackType.MegaPack, OfferType.New, _currency);
             }
 
-            // Pack type is UNKNOWN for the Gold Pack exit offer, so consumers cannot rely on it to
-            // identify the pack.
+            // Pack type is UNKNOWN for the Gold Pack exit offer; the in-app text factory gives it
+            // the king level texts.
             return new Offer(exitOfferPriceProvider.GetUnlimitedPrice(), Products.DravotoVideoConverterGoldPackExitOffer, PackType.UNKNOWN, OfferType.New, _currency);
         }
 

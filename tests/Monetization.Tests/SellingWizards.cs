@@ -150,7 +150,7 @@ namespace Monetization.Tests
             return run;
         }
 
-        private class CompatibleChecker : ICompatibilityChecker
+        internal class CompatibleChecker : ICompatibilityChecker
         {
             public bool IsCompatible() => true;
         }

@@ -48,13 +48,14 @@ namespace Monetization.Tests
             H.Currency, H.KeyTexts, this, H.Checker, H.SuccessDialog, H.Executor, H.Services, H.Analytics, H.PayPal, H.FastSpring,
             H.InApp, H.Stripe, H.InAppCompatibility, H.Services, H.Services, H.Offers, null, null, H.Design, H.PackAnalytics, H.PackAnalytics);
 
-        public IPackThroughExitOfferSellingWizardFactory Exit(bool fvd) => fvd
+        public IPackThroughExitOfferSellingWizardFactory Exit(bool fvd, IPaymentSystem inApp = null,
+            ICompatibilityChecker inAppCompatibility = null) => fvd
             ? (IPackThroughExitOfferSellingWizardFactory)new FvdPackThroughExitOfferSellingWizardFactory(H.Pack,
                 Products.DravotoVideoDownloaderPremiumPackUnlimited, H.Analytics, H.Navigator, H.Prices, H.Currency, H.KeyTexts, H.Checker,
                 H.SuccessDialog, H.Executor, H.Services, H.PayPal, H.FastSpring, H.Services, this)
             : new FvcPackThroughExitOfferSellingWizardFactory(H.Pack, H.Analytics, H.Navigator, H.Prices, H.Currency, H.KeyTexts,
-                H.Checker, H.SuccessDialog, H.Executor, H.Services, H.PayPal, H.FastSpring, H.InApp, H.Stripe, H.InAppCompatibility,
-                H.Services, H.Offers, this);
+                H.Checker, H.SuccessDialog, H.Executor, H.Services, H.PayPal, H.FastSpring, inApp ?? H.InApp, H.Stripe,
+                inAppCompatibility ?? H.InAppCompatibility, H.Services, H.Offers, this);
 
         public IPremiumPackSellingWizardFactory Premium(bool removeBranding) => removeBranding
             ? (IPremiumPackSellingWizardFactory)new FvdRemoveBrandingPackSellingWizardFactory(H.Pack, H.Navigator, H.Currency, H.KeyTexts,

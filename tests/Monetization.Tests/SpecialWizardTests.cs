@@ -3,6 +3,9 @@ using Analytics.Events;
 using Analytics.Events.FVD.PremiumPack;
 using Monetization.Packs;
 using Monetization.Payments;
+using Monetization.Payments.DefaultPaymentUriProviders;
+using Monetization.Services;
+using Monetization.Services.TextProviders.InApp;
 using Monetization.ViewModels;
 using Monetization.Wizards;
 using Xunit;
@@ -288,6 +291,24 @@ namespace Monetization.Tests
                 Assert.Equal(0, completed);
                 Assert.False(h.Pack.IsInstalled);
                 Assert.Equal("KingLevelClosed", h.Analytics.Events.Last().Name);
+            }
+        }
+
+        [Fact]
+        public void ExitOfferCardPaymentOpensTheInAppWindowWithTheGoldTitle()
+        {
+            using (var h = new WizardHost())
+            {
+                var inApp = new InAppPaymentSystem(new FvcFastSpringLinkGenerator("DE", null,
+                    new DirectContextualCommerceUriProvider(new FixedEnvironment())), new InAppOpener(h.Navigator,
+                    new RecordingDispatcher(), new RecordingUrlOpener(), h.Analytics, new InAppPaymentTextProviderFactory()));
+                var w = new SpecialWizardHost(h).Exit(false, inApp, new SellingWizards.CompatibleChecker()).CreateInstance();
+
+                w.Start();
+                Last<IKingLevelStateViewModel>(h).OfferViewModel.FastSpringCommand.Execute(null);
+
+                Assert.Equal(Resources.Monetization.FVCInstallDravotoVideoConverterGoldPack, Last<InAppPaymentViewModel>(h).Title);
+                Assert.Contains("fvc-gold-pack-exit", Last<InAppPaymentViewModel>(h).TargetUrl.ToString());
             }
         }
 

@@ -15,6 +15,7 @@ namespace Monetization.Services.TextProviders.InApp
 			switch (packType)
 			{
 				case PackType.KingLevelPack:
+				case PackType.UNKNOWN:
 					return new KingLevelInAppPaymentTextProvider();
 				case PackType.SuperSpeedSale:
 					return new SuperSalePackInAppPaymentTextProvider();
