@@ -16,11 +16,7 @@ namespace Common.Tools
 
         public static GeoIpDataGetter Instance { get; } = new GeoIpDataGetter();
 
-        protected GeoIpDataGetter()
-        {
-        }
-
-        public virtual string CurrentCountry
+        public string CurrentCountry
         {
             get
             {

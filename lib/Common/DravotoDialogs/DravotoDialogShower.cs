@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,7 +22,7 @@ namespace Common.DravotoDialogs
 
         public DravotoDialogShower(DravotoDialogButtonTextProvider buttonTextProvider)
         {
-            _buttonTextProvider = buttonTextProvider ?? throw new ArgumentNullException(nameof(buttonTextProvider));
+            _buttonTextProvider = buttonTextProvider;
         }
 
         public void Show(string title, string text, DravotoDialogIcon icon)

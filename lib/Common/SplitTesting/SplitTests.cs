@@ -18,11 +18,6 @@ namespace SplitTesting
         /// </summary>
         public static void AddSplitTest<TSplitTest>(string group)
         {
-            if (group == null)
-            {
-                throw new ArgumentNullException(nameof(group));
-            }
-
             lock (_lock)
             {
                 _groups[typeof(TSplitTest)] = group;

@@ -13,11 +13,6 @@ namespace Common.Tools
     {
         public static string EncodeString(string text)
         {
-            if (text == null)
-            {
-                throw new ArgumentNullException(nameof(text));
-            }
-
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             try
             {

@@ -10,11 +10,6 @@ namespace Common.Tools
     {
         public string GetString(Uri uri)
         {
-            if (uri == null)
-            {
-                throw new ArgumentNullException(nameof(uri));
-            }
-
             using (var client = new System.Net.WebClient { Encoding = Encoding.UTF8 })
             {
                 return client.DownloadString(uri);

@@ -7,22 +7,15 @@ namespace Analytics.Events
 {
     /// <summary>
     /// Base of the event classes. The name is the class name without its "Event" suffix; the
-    /// parameters are the constructor arguments, keyed by the constructor parameter names and kept
-    /// in the order given.
+    /// parameters are the constructor arguments, keyed by the constructor parameter names.
     /// </summary>
     public abstract class AnalyticsEvent : IEvent
     {
         private const string EventSuffix = "Event";
 
-        private readonly IList<KeyValuePair<string, object>> _orderedParameters;
-
         protected AnalyticsEvent(params (string Name, object Value)[] parameters)
         {
-            _orderedParameters = parameters
-                .Select(p => new KeyValuePair<string, object>(p.Name, p.Value))
-                .ToList();
-            Parameters = new ReadOnlyDictionary<string, object>(
-                _orderedParameters.ToDictionary(p => p.Key, p => p.Value));
+            Parameters = new ReadOnlyDictionary<string, object>(parameters.ToDictionary(p => p.Name, p => p.Value));
 
             string typeName = GetType().Name;
             Name = typeName.Length > EventSuffix.Length && typeName.EndsWith(EventSuffix, StringComparison.Ordinal)
@@ -33,13 +26,5 @@ namespace Analytics.Events
         public string Name { get; }
 
         public IReadOnlyDictionary<string, object> Parameters { get; }
-
-        /// <summary>
-        /// The name followed by the parameters, e.g. <c>ShowPackOffer(pack=Gold Pack)</c>.
-        /// </summary>
-        public override string ToString()
-        {
-            return Name + "(" + string.Join(", ", _orderedParameters.Select(p => p.Key + "=" + p.Value)) + ")";
-        }
     }
 }

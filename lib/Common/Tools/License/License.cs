@@ -1,5 +1,3 @@
-using System;
-
 namespace Common.Tools.License
 {
     /// <summary>
@@ -14,7 +12,7 @@ namespace Common.Tools.License
 
         public License(ILicenseChecker licenseChecker, string key)
         {
-            _licenseChecker = licenseChecker ?? throw new ArgumentNullException(nameof(licenseChecker));
+            _licenseChecker = licenseChecker;
             Key = key;
         }
 
