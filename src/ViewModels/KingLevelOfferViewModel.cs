@@ -6,28 +6,28 @@ namespace Monetization.ViewModels
 {
     /// <summary>
     /// The king level offer: one offer with its header, subheader and features, and two payment
-    /// buttons.
+    /// buttons. The texts take the names of ExitOfferViewModel's, which the ExitOffer template binds.
     /// </summary>
     public class KingLevelOfferViewModel : SingleOfferViewModelBase, ISingleOfferViewModel
     {
         public KingLevelOfferViewModel(IOffer offer, IKingLevelFormTextProvider textProvider)
             : base(offer, textProvider.PayPalButtonText, textProvider.FastspringButtonText)
         {
-            KingPackHeader = textProvider.KingPackHeader;
-            KingPackSubheaderPart1 = textProvider.KingPackSubheaderPart1;
-            KingPackSubheaderPart2 = textProvider.KingPackSubheaderPart2;
-            KingPackSubheaderPart3 = textProvider.KingPackSubheaderPart3;
-            KingPackFeatures = textProvider.KingPackFeatures;
+            OfferHeader = textProvider.KingPackHeader;
+            OfferSubheaderPart1 = textProvider.KingPackSubheaderPart1;
+            OfferSubheaderPart2 = textProvider.KingPackSubheaderPart2;
+            OfferSubheaderPart3 = textProvider.KingPackSubheaderPart3;
+            OfferFeatures = textProvider.KingPackFeatures;
         }
 
-        public string KingPackHeader { get; }
+        public string OfferHeader { get; }
 
-        public string KingPackSubheaderPart1 { get; }
+        public string OfferSubheaderPart1 { get; }
 
-        public string KingPackSubheaderPart2 { get; }
+        public string OfferSubheaderPart2 { get; }
 
-        public string KingPackSubheaderPart3 { get; }
+        public string OfferSubheaderPart3 { get; }
 
-        public List<string> KingPackFeatures { get; }
+        public List<string> OfferFeatures { get; }
     }
 }
