@@ -11,7 +11,7 @@ namespace Monetization.Model
 {
     /// <summary>
     /// Tracks one attempt to open the in-app payment window, racing a loading timeout against load
-    /// completion or a user close; only the first of timeout or close takes effect.
+    /// completion or a user close; only the first of timeout, load or close takes effect.
     /// </summary>
     public class InAppPaymentModel
     {
@@ -101,8 +101,8 @@ namespace Monetization.Model
         }
 
         /// <summary>
-        /// Does not set the finalized flag, so a later timeout or close is still handled; it only
-        /// stops the timer and reports success.
+        /// Sets the finalized flag, so a timeout racing it neither reports a failure nor closes the
+        /// loaded window; it stops the timer and reports success.
         /// </summary>
         public void LoadCompleted()
         {
@@ -110,6 +110,7 @@ namespace Monetization.Model
             {
                 if (_finalized)
                     return;
+                _finalized = true;
             }
 
             TimeSpan inAppOpenedTime = _dateTimeProvider.Now.Subtract(_inAppOpenTimestamp);

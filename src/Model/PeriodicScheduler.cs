@@ -21,8 +21,8 @@ namespace Monetization.Model
 
         public void Stop()
         {
-            // -1 disables the timer; it is dropped without being disposed.
-            _timer?.Change(-1, -1);
+            // Disposing stops the timer and releases it.
+            _timer?.Dispose();
             _timer = null;
         }
     }

@@ -17,15 +17,16 @@ namespace Monetization.Packs
         public void Execute(Action action)
         {
             // BeginInvoke queues the delegate on a thread pool thread, which then blocks on
-            // Dispatcher.Invoke; this needs Application.Current to be set.
+            // Dispatcher.Invoke; this needs Application.Current to be set. EndInvoke in the
+            // callback rethrows a failure there instead of keeping it unobserved.
             Action<object> @delegate = p => Application.Current.Dispatcher.Invoke(action);
-            @delegate.BeginInvoke(null, null, null);
+            @delegate.BeginInvoke(null, @delegate.EndInvoke, null);
         }
 
         public void Execute(Action<object> action, object parameter)
         {
             Action<object> @delegate = p => Application.Current.Dispatcher.Invoke(action, p);
-            @delegate.BeginInvoke(parameter, null, null);
+            @delegate.BeginInvoke(parameter, @delegate.EndInvoke, null);
         }
 
         #endregion
