@@ -26,7 +26,7 @@ namespace Monetization.Wizards
         /// session together.
         /// </summary>
         private readonly Guid _wizardSessionId = Guid.NewGuid();
-        private readonly IPack _goldPack;
+        private readonly IPack _mp3Pack;
         private readonly ILicenseChecker _licenseChecker;
         private readonly IMp3PackStateMachine _stateMachine;
         private readonly IPackSaleUiService _packSaleUiService;
@@ -58,7 +58,7 @@ namespace Monetization.Wizards
                                     IOfferAnalyticsSender offerAnalyticsSender,
                                     IDiscountOfferAnalyticsSender discountOfferAnalyticsSender)
         {
-            _goldPack = goldPack;
+            _mp3Pack = goldPack;
             _licenseChecker = licenseChecker;
             _stateMachine = stateMachine;
             _packSaleUiService = packSaleUiService;
@@ -179,7 +179,7 @@ namespace Monetization.Wizards
         /// </summary>
         private void KeyEnterAccept(object sender, KeyChangedEventArgs e)
         {
-            _goldPack.Activate(e.Key);
+            _mp3Pack.Activate(e.Key);
             // The statistics sender is optional, and a null sender just skips the activation
             // report.
             _keyActivationStatisticsSender?.SendKeyActivation(e.Key);
@@ -211,8 +211,8 @@ namespace Monetization.Wizards
         /// </summary>
         public void Start()
         {
-            if (_goldPack.IsInstalled)
-                _stateMachine.Fire(Mp3PackStateMachineTrigger.EnterKeyInstalledShow, _goldPack.GetLicense().Key);
+            if (_mp3Pack.IsInstalled)
+                _stateMachine.Fire(Mp3PackStateMachineTrigger.EnterKeyInstalledShow, _mp3Pack.GetLicense().Key);
             else
                 _stateMachine.Fire(Mp3PackStateMachineTrigger.OfferShow);
         }
@@ -261,7 +261,7 @@ namespace Monetization.Wizards
         {
             if (_reactivateKeyService.TryReactivateKey(key))
             {
-                _goldPack.Activate(key);
+                _mp3Pack.Activate(key);
                 _keyActivationStatisticsSender?.SendKeyActivation(key);
                 _packSaleUiService.CloseEnterKey();
             }

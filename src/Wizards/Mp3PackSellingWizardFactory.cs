@@ -25,7 +25,7 @@ namespace Monetization.Wizards
     /// </summary>
     public class Mp3PackSellingWizardFactory : IMp3PackSellingWizardFactory
     {
-        private readonly IPack _goldPack;
+        private readonly IPack _mp3Pack;
         private readonly INavigator _navigator;
         private readonly ISubscriptionPricesProvider _subscriptionPricesProvider;
         private readonly IOfferCurrencyProvider _offerCurrencyProvider;
@@ -70,7 +70,7 @@ namespace Monetization.Wizards
                                             IOfferAnalyticsSender offerAnalyticsSender,
                                             IDiscountOfferAnalyticsSender discountOfferAnalyticsSender)
         {
-            _goldPack = goldPack;
+            _mp3Pack = goldPack;
             _navigator = navigator;
             _subscriptionPricesProvider = subscriptionPricesProvider;
             _offerCurrencyProvider = offerCurrencyProvider;
@@ -129,7 +129,7 @@ namespace Monetization.Wizards
                                                                   discountOfferViewModelFactory, offersInfo, true);
 
             var packSaleUiService = new PackSaleUiService(packViewModelsFactory, _navigator, _dialogShower);
-            return new Mp3PackSellingWizard(_goldPack, 
+            return new Mp3PackSellingWizard(_mp3Pack, 
                                             _licenseChecker, 
                                             new Mp3PackStateMachine(_executor,Mp3PackSellingState.Initial), 
                                             packSaleUiService, 
