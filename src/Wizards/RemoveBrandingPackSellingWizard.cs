@@ -350,33 +350,33 @@ namespace Monetization.Wizards
         private void SendShowOfferEvent(string packName)
         {
             _analytics.HandleEvent(new ShowPackOfferEvent("Remove Branding"));
-            IEvent showFromMenu = null;
+            IEvent showWizardEvent = null;
             // Each known source sets the sales-pipeline payment parameter that the payment systems
             // may later read, and picks the event to record. A source not listed leaves
-            // showFromMenu null, and null is then passed to HandleEvent.
+            // showWizardEvent null, and null is then passed to HandleEvent.
             switch (_purchaseFormSource)
             {
                 case RemoveBrandingPackPurchaseFormSource.FromMenu:
-                    showFromMenu = new RemoveBrandingPackShowWizardFromMenuEvent(_wizardSessionId);
+                    showWizardEvent = new RemoveBrandingPackShowWizardFromMenuEvent(_wizardSessionId);
                     _paymentParametersBuilder.SetAdditionalParameter("fvc_remove_branding_sales_pipeline", "from_help_menu");
                     break;
                 case RemoveBrandingPackPurchaseFormSource.FromOutputProperties:
                     _paymentParametersBuilder.SetAdditionalParameter("fvc_remove_branding_sales_pipeline", "from_format_properities");
-                    showFromMenu = new RemoveBrandingPackShowWizardFromOutputProperties(_wizardSessionId);
+                    showWizardEvent = new RemoveBrandingPackShowWizardFromOutputProperties(_wizardSessionId);
                     break;
                 case RemoveBrandingPackPurchaseFormSource.FromPopupNotification:
                     // The popup notification source reuses the output-properties event type. The
                     // after-conversion source reuses the menu event type. Only the pipeline
                     // parameter tells these sources apart.
-                    showFromMenu = new RemoveBrandingPackShowWizardFromOutputProperties(_wizardSessionId);
+                    showWizardEvent = new RemoveBrandingPackShowWizardFromOutputProperties(_wizardSessionId);
                     _paymentParametersBuilder.SetAdditionalParameter("fvc_remove_branding_sales_pipeline", "from_notification_popup");
                     break;
                 case RemoveBrandingPackPurchaseFormSource.FromAfterConversionPopup:
-                    showFromMenu = new RemoveBrandingPackShowWizardFromMenuEvent(_wizardSessionId);
+                    showWizardEvent = new RemoveBrandingPackShowWizardFromMenuEvent(_wizardSessionId);
                     _paymentParametersBuilder.SetAdditionalParameter("fvc_remove_branding_sales_pipeline", "from_banner_after_conversion");
                     break;
             }
-            _analytics.HandleEvent(showFromMenu);
+            _analytics.HandleEvent(showWizardEvent);
 
             _analytics.HandleEvent(new RemoveBrandingPackShowPurchaseFormEvent(_wizardSessionId));
             _offerAnalyticsSender.SendShowOfferEvent(packName, null);

@@ -279,8 +279,8 @@ namespace Monetization.Wizards
         {
             // The label depends on whether PayPal was reached from the discount offer; the
             // payment-system code and offer type are the same either way.
-            var eventArgs = State == SuperSpeedPackSellingState.OpenPayPalUrlFromDiscount ? new ClickPaymentButtonEvent("Giraffe Super Speed", "PP", offerAcceptedEventArgs.Offer.Type.ToString()) : new ClickPaymentButtonEvent("Super Speed", "PP", offerAcceptedEventArgs.Offer.Type.ToString());
-            _analytics.HandleEvent(eventArgs);
+            var clickPaymentButtonEvent = State == SuperSpeedPackSellingState.OpenPayPalUrlFromDiscount ? new ClickPaymentButtonEvent("Giraffe Super Speed", "PP", offerAcceptedEventArgs.Offer.Type.ToString()) : new ClickPaymentButtonEvent("Super Speed", "PP", offerAcceptedEventArgs.Offer.Type.ToString());
+            _analytics.HandleEvent(clickPaymentButtonEvent);
 
             // At most one of the two pay-selected events is sent, and neither is sent if the state
             // matches neither PayPal state.
@@ -298,8 +298,8 @@ namespace Monetization.Wizards
         private void SendAnalyticsOnFastspringButtonClicked(OfferAcceptedEventArgs offerAcceptedEventArgs)
         {
             // Same split as for PayPal, for the FastSpring states.
-            var eventArgs = State == SuperSpeedPackSellingState.OpenFastSpringUrlFromDiscount ? new ClickPaymentButtonEvent("Giraffe Super Speed", "FS", offerAcceptedEventArgs.Offer.Type.ToString()) : new ClickPaymentButtonEvent("Super Speed", "FS", offerAcceptedEventArgs.Offer.Type.ToString());
-            _analytics.HandleEvent(eventArgs);
+            var clickPaymentButtonEvent = State == SuperSpeedPackSellingState.OpenFastSpringUrlFromDiscount ? new ClickPaymentButtonEvent("Giraffe Super Speed", "FS", offerAcceptedEventArgs.Offer.Type.ToString()) : new ClickPaymentButtonEvent("Super Speed", "FS", offerAcceptedEventArgs.Offer.Type.ToString());
+            _analytics.HandleEvent(clickPaymentButtonEvent);
 
             if (State == SuperSpeedPackSellingState.OpenFastSpringUrlFromDiscount)
             {

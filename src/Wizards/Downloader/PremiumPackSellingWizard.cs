@@ -337,9 +337,9 @@ namespace Monetization.Wizards.Downloader
             {
                 // Invariant culture keeps the price format for analytics the same in every locale,
                 // e.g. 19.99 and not 19,99.
-                string discount = PackSaleUiService.ContainerViewModel.DiscountOfferViewModel
+                string discountPrice = PackSaleUiService.ContainerViewModel.DiscountOfferViewModel
                     .Offer.Price.ToString(CultureInfo.InvariantCulture);
-                _analytics.HandleEvent(new FvdShowDiscountOfferEvent(GetAnalyticsPackName(), discount));
+                _analytics.HandleEvent(new FvdShowDiscountOfferEvent(GetAnalyticsPackName(), discountPrice));
                 _analytics.HandleEvent(
                     new AdvancedCrossSaleSplitTestFvdShowDiscountOfferEvent(
                         GetAnalyticsPackName(),
