@@ -44,17 +44,17 @@ namespace Monetization.Wizards
         public IInfinitePackSellingWizard CreateInstance()
         {
             var formsTextProvider = new InfinitePackFormsTextProvider();
-            var featursTestProvider = new InfinitePackFeaturesTextProvider();
+            var featuresTextProvider = new InfinitePackFeaturesTextProvider();
 
             // The one-year offer carries Products.Toolbar, while the unlimited one carries
             // Products.PremiumPack; both use PackType.Infinite. The price provider is queried
             // again for every new wizard.
-            var approxYearPack = new Offer(_packTwoPricesProvider.GetOneYearPrice(), Products.Toolbar, PackType.Infinite, OfferType.Year);
-            var unlimitedPack = new Offer(_packTwoPricesProvider.GetUnlimitedPrice(), Products.PremiumPack, PackType.Infinite, OfferType.Unlimited);
+            var yearOffer = new Offer(_packTwoPricesProvider.GetOneYearPrice(), Products.Toolbar, PackType.Infinite, OfferType.Year);
+            var unlimitedOffer = new Offer(_packTwoPricesProvider.GetUnlimitedPrice(), Products.PremiumPack, PackType.Infinite, OfferType.Unlimited);
 
             // Offer order {year, unlimited} is passed to the view models as is. A discount-offer
             // stub and the default design are used.
-            var viewModelsFactory = new PackViewModelsFactory(_keyValidationTextProvider, formsTextProvider, featursTestProvider, new DefaultOfferDesignProvider(), DiscountOfferViewModelFactory.GetStub(), new[] { approxYearPack, unlimitedPack });
+            var viewModelsFactory = new PackViewModelsFactory(_keyValidationTextProvider, formsTextProvider, featuresTextProvider, new DefaultOfferDesignProvider(), DiscountOfferViewModelFactory.GetStub(), new[] { yearOffer, unlimitedOffer });
             // The machine starts in State.Initial; Start or StartWithoutBarrier chooses the first
             // trigger.
             var stateMachine = new InfinitePackStateMachine(_asyncExecutor, InfinitePackStateMachine.State.Initial);

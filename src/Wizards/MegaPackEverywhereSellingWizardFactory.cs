@@ -105,14 +105,14 @@ namespace Monetization.Wizards
       // The prices provider must also implement IDiscountPriceProvider; if it does not, the cast
       // below throws InvalidCastException.
       var offers = _packOffersFactory.GetMegaPackEverywhereOffers(_subscriptionPricesProvider);
-      var discount = (IDiscountPriceProvider)_subscriptionPricesProvider;
+      var discountPriceProvider = (IDiscountPriceProvider)_subscriptionPricesProvider;
       // The discount offer is always a lifetime offer at the discount price, in the same currency
       // as the regular offers.
-      var giraffeOffer = new Offer(discount.GetDiscountPrice(), Products.SimpleVideoEditor, PackType.MegaPackEveryWhere, OfferType.Lifetime, currency);
+      var giraffeOffer = new Offer(discountPriceProvider.GetDiscountPrice(), Products.SimpleVideoEditor, PackType.MegaPackEveryWhere, OfferType.Lifetime, currency);
       // The discount amount, the discount price and the currency sign are all read from the same
       // provider, so the text always matches the offer price.
       var giraffeOfferTextProvider = new GiraffeOfferTextProvider(Resources.Monetization.CarambaForMegaPackEverywhere,
-        discount.GetDiscount(), discount.GetDiscountPrice(), currency.ToCurrencySign());
+        discountPriceProvider.GetDiscount(), discountPriceProvider.GetDiscountPrice(), currency.ToCurrencySign());
       var discountOfferViewModelFactory = new DiscountOfferViewModelFactory(giraffeOffer, giraffeOfferTextProvider, packFormsTextProvider, _discountOfferCountdownModel);
       // Each wizard gets a new UI service, so separate wizards do not share view models.
       var packSaleUiService = new PackSaleUiService(new PackViewModelsFactory(_keyValidationTextProvider, packFormsTextProvider,

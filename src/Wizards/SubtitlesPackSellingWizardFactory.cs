@@ -104,20 +104,20 @@ namespace Monetization.Wizards
             // The subscription prices provider also serves as the discount price source for the
             // discount offer; it must also implement IDiscountPriceProvider, or this cast throws
             // InvalidCastException.
-            IDiscountPriceProvider giraffeOfferPriceProviderr = (IDiscountPriceProvider)_subscriptionPricesProvider;
+            IDiscountPriceProvider discountPriceProvider = (IDiscountPriceProvider)_subscriptionPricesProvider;
             // Regular offers are built from the same provider, so normal and discounted prices
             // come from one source.
             var offers = _packOffersFactory.GetSubtitlesPackOffers(_subscriptionPricesProvider);
 
             // The discount offer is always a Lifetime subtitle offer at the discount price, in the
             // currency resolved once at the top of this method.
-            var giraffeOffer = new Offer(giraffeOfferPriceProviderr.GetDiscountPrice(), Products.Caption, PackType.Subtitle,
+            var giraffeOffer = new Offer(discountPriceProvider.GetDiscountPrice(), Products.Caption, PackType.Subtitle,
                                          OfferType.Lifetime, currency);
             // GetDiscountPrice is called a second time here. The text shows the same price as the
             // offer only while the provider keeps returning the same value between the two calls.
             var discountTextProvider = new GiraffeOfferTextProvider(global::Monetization.Resources.Monetization.CarambaForSubtitlesPack,
-                                                                    giraffeOfferPriceProviderr.GetDiscount(),
-                                                                    giraffeOfferPriceProviderr.GetDiscountPrice(),
+                                                                    discountPriceProvider.GetDiscount(),
+                                                                    discountPriceProvider.GetDiscountPrice(),
                                                                     currency.ToCurrencySign());
 
             var discountOfferViewModelFactory = new DiscountOfferViewModelFactory(giraffeOffer, discountTextProvider,

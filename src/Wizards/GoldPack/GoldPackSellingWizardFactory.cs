@@ -104,9 +104,9 @@ namespace Monetization.Wizards.GoldPack
         public IGoldPackSellingWizard CreateInstance(GoldPackPurchaseFormSource purchaseFormSource)
         {
             // The text providers are built fresh for each wizard instead of being injected.
-            var packFormsTextProvider = new GoldPackTextProvidersFactory();
-            IPackFormsTextProvider packFormTextProvider = packFormsTextProvider.CreatePackFormsTextProvider();
-            IPackFeaturesTextProvider packFeaturesTextProvider = packFormsTextProvider.CreatePackFeaturesTextProvider();
+            var textProvidersFactory = new GoldPackTextProvidersFactory();
+            IPackFormsTextProvider packFormTextProvider = textProvidersFactory.CreatePackFormsTextProvider();
+            IPackFeaturesTextProvider packFeaturesTextProvider = textProvidersFactory.CreatePackFeaturesTextProvider();
 
             Currency currency = _offerCurrencyProvider.GetCurrency();
 
