@@ -106,7 +106,7 @@ namespace Monetization.Wizards
                     false),
                 _navigator, _dialogShower);
 
-            var wizard = new SuperSalePackSellingWizard(
+            return new SuperSalePackSellingWizard(
                 _superSalePack,
                 _licenseChecker,
                 new SuperSalePackStateMachine(_asyncExecutor, SuperSalePackSellingState.Initial),                
@@ -119,8 +119,6 @@ namespace Monetization.Wizards
                 _reactivateKeyService,
                 _inAppCompatibilityChecker,
                 _offerAnalyticsSender); 
-            
-            return wizard;
         }
 
         /// <summary>

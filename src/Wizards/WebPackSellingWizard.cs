@@ -328,7 +328,7 @@ namespace Monetization.Wizards
             }
             // "PP" is the PayPal provider code in this event; the FastSpring path uses "FS".
             var sellingEvent = (currentState == WebPackSellingState.OpenPayPalUrlFromDiscount)
-                ? (IEvent) new ClickPaymentButtonEvent("Giraffe Web Pack", "PP", offerAcceptedEventArgs.Offer.Type.ToString())
+                ? new ClickPaymentButtonEvent("Giraffe Web Pack", "PP", offerAcceptedEventArgs.Offer.Type.ToString())
                 : new ClickPaymentButtonEvent("Web Pack", "PP", offerAcceptedEventArgs.Offer.Type.ToString());
             _analytics.HandleEvent(sellingEvent);
         }
@@ -339,7 +339,7 @@ namespace Monetization.Wizards
         private void SendAnalyticsOnFastspringButtonClicked(OfferAcceptedEventArgs offerAcceptedEventArgs)
         {
             var state = State;
-            if ((state == WebPackSellingState.OpenFastSpringUrlFromDiscount))
+            if (state == WebPackSellingState.OpenFastSpringUrlFromDiscount)
             {
                 _analytics.HandleEvent(new GiraffeWebPackFastspringClickEvent(_wizardSessionId, offerAcceptedEventArgs.Offer.Type.ToString()));
                 _discountOfferAnalyticsSender.SendPaySelectedDiscountEvent(offerAcceptedEventArgs.Offer, "fastspring");
@@ -350,7 +350,7 @@ namespace Monetization.Wizards
                 _offerAnalyticsSender.SendPaySelectedEvent(offerAcceptedEventArgs.Offer, "fastspring");
             }
             var sellingEvent = (state == WebPackSellingState.OpenFastSpringUrlFromDiscount) 
-                ? (IEvent)new ClickPaymentButtonEvent("Giraffe Web Pack", "FS", offerAcceptedEventArgs.Offer.Type.ToString()) 
+                ? new ClickPaymentButtonEvent("Giraffe Web Pack", "FS", offerAcceptedEventArgs.Offer.Type.ToString()) 
                 : new ClickPaymentButtonEvent("Web Pack", "FS", offerAcceptedEventArgs.Offer.Type.ToString());
             _analytics.HandleEvent(sellingEvent);
         }

@@ -120,7 +120,7 @@ namespace Monetization.Wizards
             // The forms text provider is shared by the regular and discount view models, so both
             // offers use the same form texts.
             var packSaleUiService = new PackSaleUiService(new PackViewModelsFactory(_keyValidationTextProvider, webPackFormsTextProvider, webPackFeaturesTextProvider, _offerDesignProvider, discountOfferViewModelFactory, offers), _navigator, _dialogShower);
-            var wizard = new WebPackSellingWizard(_webPack,
+            return new WebPackSellingWizard(_webPack,
                 _webPackLicenseChecker,
                 new WebPackStateMachine(_asyncExecutor), 
                 packSaleUiService,
@@ -134,8 +134,6 @@ namespace Monetization.Wizards
                 _inAppCompatibilityChecker,
                 _offerAnalyticsSender,
                 _discountOfferAnalyticsSender);
-
-            return wizard;
         }
     }
 }
