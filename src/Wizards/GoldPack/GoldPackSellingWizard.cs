@@ -329,9 +329,7 @@ namespace Monetization.Wizards.GoldPack
 
         public void Start()
         {
-            // Compared with true, so IsInstalled is apparently nullable; null and false both lead
-            // to the offer.
-            if (_goldPack.IsInstalled == true)
+            if (_goldPack.IsInstalled)
             {
                 // An installed pack shows its current key instead of the offer.
                 _stateMachine.Fire(GoldPackStateMachineTrigger.EnterKeyInstalledShow, _goldPack.GetLicense().Key);
