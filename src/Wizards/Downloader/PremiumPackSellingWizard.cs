@@ -85,13 +85,13 @@ namespace Monetization.Wizards.Downloader
             FvdPremiumPackPurchaseFormSource purchaseFormSource
         )
         {
-            this._premiumPack = premiumPack;
-            this._licenseChecker = licenseChecker;
-            this._stateMachine = stateMachine;
-            this._packSaleUiService = packSaleUiService;
-            this._keyActivationStatisticsSender = keyActivationStatisticsSender;
-            this._payPalPaymentSystem = payPalPaymentSystem;
-            this._fastSpringPaymentSystem = fastSpringPaymentSystem;  
+            _premiumPack = premiumPack;
+            _licenseChecker = licenseChecker;
+            _stateMachine = stateMachine;
+            _packSaleUiService = packSaleUiService;
+            _keyActivationStatisticsSender = keyActivationStatisticsSender;
+            _payPalPaymentSystem = payPalPaymentSystem;
+            _fastSpringPaymentSystem = fastSpringPaymentSystem;  
 
             // The wizard is passed as every handler, so view models report clicks straight back to
             // it.
@@ -122,9 +122,9 @@ namespace Monetization.Wizards.Downloader
             // These fields are assigned after the subscriptions; the Completed lambda reads
             // _paymentParametersBuilder only when it runs, so this order is fine as long as no
             // event fires during construction.
-            this._reactivateKeyService = reactivateKeyService;
-            this._giraffeDisplayCondition = giraffeDisplayCondition;
-            this._unlimitedDownloadsGift = unlimitedDownloadsGift;
+            _reactivateKeyService = reactivateKeyService;
+            _giraffeDisplayCondition = giraffeDisplayCondition;
+            _unlimitedDownloadsGift = unlimitedDownloadsGift;
 	        _analytics = analytics;
 	        _paymentParametersBuilder = paymentParametersBuilder;
 	        _packType = packType;

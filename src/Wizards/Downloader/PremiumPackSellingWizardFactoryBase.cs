@@ -86,21 +86,21 @@ namespace Monetization.Wizards.Downloader
             PackType packType
             )
         {
-            this._pack = pack;
-            this._navigator = navigator;
-            this._offerCurrencyProvider = offerCurrencyProvider;
-            this._keyValidationTextProvider = keyValidationTextProvider;
-            this._packLicenseChecker = packLicenseChecker;
-            this._dialogShower = dialogShower;
-            this._executor = executor;
-            this._keyActivationStatisticsSender = keyActivationStatisticsSender;
-            this._payPalPaymentSystem = payPalPaymentSystem;
-            this._fastSpringPaymentSystem = fastSpringPaymentSystem;
-            this._packFormTextProvider = packFormTextProvider;
-            this._packFeaturesTextProvider = packFeaturesTextProvider;
-            this._reactivateKeyService = reactivateKeyService;
-            this._giraffeForPremiumPackDisplayCondition = giraffeDisplayCondition;
-            this._unlimitedDownloadsGift = unlimitedDownloadsGift;
+            _pack = pack;
+            _navigator = navigator;
+            _offerCurrencyProvider = offerCurrencyProvider;
+            _keyValidationTextProvider = keyValidationTextProvider;
+            _packLicenseChecker = packLicenseChecker;
+            _dialogShower = dialogShower;
+            _executor = executor;
+            _keyActivationStatisticsSender = keyActivationStatisticsSender;
+            _payPalPaymentSystem = payPalPaymentSystem;
+            _fastSpringPaymentSystem = fastSpringPaymentSystem;
+            _packFormTextProvider = packFormTextProvider;
+            _packFeaturesTextProvider = packFeaturesTextProvider;
+            _reactivateKeyService = reactivateKeyService;
+            _giraffeForPremiumPackDisplayCondition = giraffeDisplayCondition;
+            _unlimitedDownloadsGift = unlimitedDownloadsGift;
 	        _analytics = analytics;
 	        _paymentParametersBuilder = paymentParametersBuilder;
 	        _packOffersFactory = packOffersFactory;
