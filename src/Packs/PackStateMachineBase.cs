@@ -89,12 +89,12 @@ namespace Monetization.Packs
         /// </summary>
         protected static Payments.IOffer ExtractOfferFrom(object param)
         {
-            return (Payments.IOffer)(((object[])param)[0]);
+            return (Payments.IOffer)((object[])param)[0];
         }
 
         protected static string ExtractKeyFrom(object param)
         {
-            return (string)(((object[])param)[0]);
+            return (string)((object[])param)[0];
         }
 
         protected StateMachine<TState, TTrigger>.TriggerWithParameters<object> WrapTriggerWithParameters(TTrigger trigger)
