@@ -9,21 +9,21 @@ namespace Monetization.Services
     /// </summary>
     public class PackActivationNotifyDialogShower : INotifyDialogShower
     {
-        private readonly IPackInstalledTextProvider _packFormsTextProvider;
+        private readonly IPackInstalledTextProvider _packInstalledTextProvider;
 
-        public PackActivationNotifyDialogShower(IPackInstalledTextProvider packFormsTextProvider)
+        public PackActivationNotifyDialogShower(IPackInstalledTextProvider packInstalledTextProvider)
         {
-            _packFormsTextProvider = packFormsTextProvider;
+            _packInstalledTextProvider = packInstalledTextProvider;
         }
 
         public void Show()
         {
             // Custom text for the first button; the remaining buttons use the common Yes, Cancel
             // and No captions.
-            var dlg = new DravotoDialogShower(new DravotoDialogButtonTextProvider(_packFormsTextProvider.PackInstalledButtonText,
+            var dlg = new DravotoDialogShower(new DravotoDialogButtonTextProvider(_packInstalledTextProvider.PackInstalledButtonText,
                 DravotoCommon.Yes, DravotoCommon.Cancel, DravotoCommon.No));
 
-            dlg.Show(_packFormsTextProvider.PackInstalledWindowTitle, _packFormsTextProvider.PackInstalledWindowText, DravotoDialogIcon.Info);
+            dlg.Show(_packInstalledTextProvider.PackInstalledWindowTitle, _packInstalledTextProvider.PackInstalledWindowText, DravotoDialogIcon.Info);
         }
     }
 }
