@@ -16,7 +16,7 @@ namespace Monetization.Services.KingLevel
 	{
 		private readonly IKeyValidationTextProvider _keyValidationTextProvider;
 
-		private readonly TextProviders.KingLevel.IKingLevelFormTextProvider _packFormsTextProvider;
+		private readonly TextProviders.KingLevel.IKingLevelFormTextProvider _kingLevelFormTextProvider;
 
 		private readonly IEnumerable<IOffer> _offers;
 
@@ -24,21 +24,21 @@ namespace Monetization.Services.KingLevel
 
 		public KingLevelExitOfferSaleViewModelsFactory(
 			IKeyValidationTextProvider keyValidationTextProvider,
-			TextProviders.KingLevel.IKingLevelFormTextProvider packFormsTextProvider,
+			TextProviders.KingLevel.IKingLevelFormTextProvider kingLevelFormTextProvider,
 			IEnumerable<IOffer> offers, bool isReferralSystemEnabled)
 		{
 			_keyValidationTextProvider = keyValidationTextProvider;
-			_packFormsTextProvider = packFormsTextProvider;
+			_kingLevelFormTextProvider = kingLevelFormTextProvider;
 			_offers = offers;
 			_isReferralSystemEnabled = isReferralSystemEnabled;
 		}
 
 		/// <summary>
-		/// The container header is the purchase header from the pack forms text.
+		/// The container header is the purchase header from the king level form text.
 		/// </summary>
 		public IKingLevelStateViewModel CreatePackContainerViewModel()
 		{
-			return new KingLevelStateViewModel(this._packFormsTextProvider.PurchaseHeader);
+			return new KingLevelStateViewModel(_kingLevelFormTextProvider.PurchaseHeader);
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace Monetization.Services.KingLevel
 		{
 			// Only the first offer is shown. First() throws InvalidOperationException if the offer
 			// list is empty.
-			return new KingLevelOfferViewModel(_offers.First(), _packFormsTextProvider);
+			return new KingLevelOfferViewModel(_offers.First(), _kingLevelFormTextProvider);
 		}
 	}
 }
