@@ -21,8 +21,6 @@ namespace Monetization.Services.TextProviders.PackForms
         {
             PurchaseHeader = Resources.Monetization.FVCInstallDravotoVideoConverterRemoveBrandingPack;
             PurchaseBodyTopText = Resources.Monetization.FVCRemoveBrandingPack;
-            // Assigned again below; only the final assignment takes effect.
-            PurchaseBodyAdditionalDescriptionText = Resources.Monetization.ChooseSubscriptionPlanTextSecondRow;
             // 80 fills {0} of the plan template, for example "save {0}%" reads "save 80%".
             PurchaseBodyDescriptionText = string.Format(Resources.Monetization.FsAdvancedSubscriptionChoosePlanTextFirstRow, 80);
             PurchaseBodyAdditionalDescriptionText = Resources.Monetization.ChooseSubscriptionPlanTextSecondRow;
