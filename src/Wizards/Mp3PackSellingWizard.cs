@@ -42,7 +42,7 @@ namespace Monetization.Wizards
         private readonly IOfferAnalyticsSender _offerAnalyticsSender;
         private readonly IDiscountOfferAnalyticsSender _discountOfferAnalyticsSender;
         public event Action Completed;
-        public Mp3PackSellingWizard(IPack goldPack, 
+        public Mp3PackSellingWizard(IPack mp3Pack, 
                                     ILicenseChecker licenseChecker, 
                                     IMp3PackStateMachine stateMachine, 
                                     IPackSaleUiService packSaleUiService, 
@@ -58,7 +58,7 @@ namespace Monetization.Wizards
                                     IOfferAnalyticsSender offerAnalyticsSender,
                                     IDiscountOfferAnalyticsSender discountOfferAnalyticsSender)
         {
-            _mp3Pack = goldPack;
+            _mp3Pack = mp3Pack;
             _licenseChecker = licenseChecker;
             _stateMachine = stateMachine;
             _packSaleUiService = packSaleUiService;

@@ -47,7 +47,7 @@ namespace Monetization.Wizards
         private readonly IOfferDesignProvider _offerDesignProvider;
         private readonly IOfferAnalyticsSender _offerAnalyticsSender;
         private readonly IDiscountOfferAnalyticsSender _discountOfferAnalyticsSender;
-        public Mp3PackSellingWizardFactory(IPack goldPack, 
+        public Mp3PackSellingWizardFactory(IPack mp3Pack, 
                                             INavigator navigator, 
                                             ISubscriptionPricesProvider subscriptionPricesProvider, 
                                             IOfferCurrencyProvider offerCurrencyProvider,
@@ -70,7 +70,7 @@ namespace Monetization.Wizards
                                             IOfferAnalyticsSender offerAnalyticsSender,
                                             IDiscountOfferAnalyticsSender discountOfferAnalyticsSender)
         {
-            _mp3Pack = goldPack;
+            _mp3Pack = mp3Pack;
             _navigator = navigator;
             _subscriptionPricesProvider = subscriptionPricesProvider;
             _offerCurrencyProvider = offerCurrencyProvider;
