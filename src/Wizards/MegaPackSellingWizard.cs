@@ -211,7 +211,7 @@ namespace Monetization.Wizards
 
         private void SendShowOfferEvent(string packName)
         {
-            // The packName argument is not used here; this event always carries the fixed label.
+            // This first event always carries the fixed label; packName goes to the offer event below.
             _analytics.HandleEvent(new ShowPackOfferEvent("Mega Pack"));
 
             IEvent analyticsEvent;
