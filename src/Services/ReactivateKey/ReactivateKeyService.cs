@@ -65,9 +65,9 @@ namespace Monetization.Services.ReactivateKey
                 _analytics.HandleEvent(new ReactivateKeyFailedEvent());
                 // Example: 3 days on the 10th of a month shows the 13th, formatted as a short date
                 // in the UI culture.
-                DateTime daysBeforeActivation = DateTime.Today.AddDays(result.DaysBeforeNextActivation);
-                string dateString = string.Format(_reactivateKeyTextProvider.ReactivationFailedText, daysBeforeActivation.Date.ToString("d", CultureInfo.CurrentUICulture));
-                _dravotoDialogShower.Show(_reactivateKeyTextProvider.ReactivationFailedTitleText, dateString, DravotoDialogIcon.Error);
+                DateTime nextActivationDate = DateTime.Today.AddDays(result.DaysBeforeNextActivation);
+                string failedText = string.Format(_reactivateKeyTextProvider.ReactivationFailedText, nextActivationDate.Date.ToString("d", CultureInfo.CurrentUICulture));
+                _dravotoDialogShower.Show(_reactivateKeyTextProvider.ReactivationFailedTitleText, failedText, DravotoDialogIcon.Error);
                 return false;
             }
             return false;
