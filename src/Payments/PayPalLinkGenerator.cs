@@ -47,10 +47,10 @@ namespace Monetization.Payments
         {
             // A new Uri is parsed on each call, so an invalid default link fails at link time, not
             // in the constructor.
-            var paypayDefaultUriProvider = new DefaultUriProvider(new Uri(_paypalDefaultUriString));
+            var paypalDefaultUriProvider = new DefaultUriProvider(new Uri(_paypalDefaultUriString));
             // Null for products without a trial model, which then check out as a one-off payment.
             var paypalAdvancedSubscription = GetAdvancedSubscription(paymentInfo);
-            var serverSuppliedPayment = new ServerSuppliedPayPalPayment(GetProductId(paymentInfo.Offer.Product), paymentInfo.Offer.Price, _applicationCulture, null, _environmentProvider, _analytics, _httpClient, paymentInfo.Offer.Currency.ToCurrencyCode(), paypayDefaultUriProvider, paypalAdvancedSubscription, GetDiscountAmountForProduct(paymentInfo.Offer.Product));
+            var serverSuppliedPayment = new ServerSuppliedPayPalPayment(GetProductId(paymentInfo.Offer.Product), paymentInfo.Offer.Price, _applicationCulture, null, _environmentProvider, _analytics, _httpClient, paymentInfo.Offer.Currency.ToCurrencyCode(), paypalDefaultUriProvider, paypalAdvancedSubscription, GetDiscountAmountForProduct(paymentInfo.Offer.Product));
 
             serverSuppliedPayment.SetPaymentSessionGuid(paymentInfo.PaymentSessionId);
 
