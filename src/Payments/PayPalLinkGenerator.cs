@@ -23,7 +23,7 @@ namespace Monetization.Payments
 
         /// <summary>
         /// Fallback PayPal link for a Mega Pack Unlimited purchase in USD; used by the default URI
-        /// provider, presumably when the server does not supply a link.
+        /// provider when the link server can't be reached or answers with no link.
         /// </summary>
         private readonly string _paypalDefaultUriString = "https://www.paypal.com/cgi-bin/webscr?cmd=_xclick&business=billing%40vendor.example&item_name=Dravoto+Video+Converter+Mega+Pack+Unlimited&amount=99&lc=US&no_shipping=1&currency_code=USD";
 
