@@ -38,17 +38,17 @@ namespace Monetization.ViewModels
                 throw new ArgumentNullException(nameof(offers));
             }
 
-            var sampleOfferArray = offers as IOffer[] ?? offers.ToArray();
+            var offerArray = offers as IOffer[] ?? offers.ToArray();
             // Offer types must be unique because selection looks an offer up by type. Example: two
             // MonthlyFree offers throw here.
-            if (sampleOfferArray.Length != sampleOfferArray.Select(o => o.Type).Distinct().Count())
+            if (offerArray.Length != offerArray.Select(o => o.Type).Distinct().Count())
             {
                 throw new ArgumentException("Offers should have distinct types");
             }
 
             // Exactly three offers give the two-price layout. Any other count uses a single price.
-            OfferPricesViewType = sampleOfferArray.Length == 3 ? OfferPricesViewType.TwoPrices : OfferPricesViewType.SinglePrice;
-            Offers = sampleOfferArray;
+            OfferPricesViewType = offerArray.Length == 3 ? OfferPricesViewType.TwoPrices : OfferPricesViewType.SinglePrice;
+            Offers = offerArray;
             // This is null when no MonthlyFree offer exists. Setting IsVisible on the next line
             // then selects the first offer instead.
             SelectedOffer = Offers.FirstOrDefault(o => o.Type == OfferType.MonthlyFree);
