@@ -16,7 +16,7 @@ namespace Monetization.ViewModels
 
     private ICommand _continueCommand;
     private ICommand _convertFullVideoCommand;
-    private ICommand _viewLoadedCommand;
+    private ICommand _windowLoadedCommand;
 
     public HalfVideoAttentionPopupViewModel(INavigator navigator)
     {
@@ -40,8 +40,8 @@ namespace Monetization.ViewModels
     public ICommand WindowLoadedCommand
     {
       get
-        => _viewLoadedCommand ??
-           (_viewLoadedCommand = new DelegateCommand(ExecuteWindowLoadedCommand));
+        => _windowLoadedCommand ??
+           (_windowLoadedCommand = new DelegateCommand(ExecuteWindowLoadedCommand));
     }
 
     public bool ConvertFullVideoButtonClicked { get; set; }
