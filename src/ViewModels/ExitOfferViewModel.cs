@@ -25,17 +25,17 @@ namespace Monetization.ViewModels
 
     public ExitOfferViewModel(
       IOffer offer, 
-      IExitOfferTextProvider packFormsTextProvider)
+      IExitOfferTextProvider exitOfferTextProvider)
     {
       Offer = offer;
-      PayPalButtonText = packFormsTextProvider.PayPalButtonText;
-      FastspringButtonText = packFormsTextProvider.FastspringButtonText;
-      OfferHeader = packFormsTextProvider.OfferHeader;
-      OfferSubheaderPart1 = packFormsTextProvider.OfferSubheaderPart1;
-      OfferSubheaderPart2 = packFormsTextProvider.OfferSubheaderPart2;
-      OfferSubheaderPart3 = packFormsTextProvider.OfferSubheaderPart3;
-      OfferFeatures = packFormsTextProvider.OfferFeatures;
-      OfferFooterHeader = packFormsTextProvider.OfferFooterHeader;
+      PayPalButtonText = exitOfferTextProvider.PayPalButtonText;
+      FastspringButtonText = exitOfferTextProvider.FastspringButtonText;
+      OfferHeader = exitOfferTextProvider.OfferHeader;
+      OfferSubheaderPart1 = exitOfferTextProvider.OfferSubheaderPart1;
+      OfferSubheaderPart2 = exitOfferTextProvider.OfferSubheaderPart2;
+      OfferSubheaderPart3 = exitOfferTextProvider.OfferSubheaderPart3;
+      OfferFeatures = exitOfferTextProvider.OfferFeatures;
+      OfferFooterHeader = exitOfferTextProvider.OfferFooterHeader;
     }
 
     public bool IsVisible
