@@ -39,7 +39,7 @@ namespace Monetization.ViewModels
 
     public BlockFormatNotificationViewModel(PopularFormatsPurchaseFormSource purchaseFormSource)
     {
-      this.PurchaseFormSource = purchaseFormSource;
+      PurchaseFormSource = purchaseFormSource;
       BlockedFormatWindowTitleText = Resources.Monetization.BlockedFormatWindowTitleText;
       // The blocked format name fills the placeholder of the localized text once, so changing
       // PurchaseFormSource later does not update it.
