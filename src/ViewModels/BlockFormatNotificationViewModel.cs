@@ -4,7 +4,6 @@ using Common.Commands;
 using Common.ViewModels;
 using Monetization.Resources;
 using Monetization.Wizards;
-using Action = System.Action;
 
 namespace Monetization.ViewModels
 {
