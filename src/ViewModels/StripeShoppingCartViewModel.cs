@@ -27,13 +27,11 @@ namespace Monetization.ViewModels
     private readonly string _paymentSessionId;
     private readonly GeoIpDataGetter _geoIpDataGetter;
 
-    private ICommand _viewLoadedCommand;
     private ICommand _closeCommand;
     private ICommand _payCommand;
     private ICommand _closePopupCommand;
     private ICommand _inputFieldGotFocusCommand;
     private ICommand _termsOfUseClickCommand;
-    private ICommand _privacyPolicyClickCommand;
 
     private StripeShoppingCartState _state;
     private string _month;
