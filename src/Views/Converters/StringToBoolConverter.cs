@@ -19,7 +19,7 @@ namespace Monetization.Views.Converters
       
       if (value is string)
       {
-        return !string.IsNullOrEmpty(((string)value));
+        return !string.IsNullOrEmpty((string)value);
       }
 
       return false;
